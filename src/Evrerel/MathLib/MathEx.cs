@@ -1,0 +1,67 @@
+using System;
+
+namespace Evrerel.MathLib {
+  /// <summary>
+  /// Math helpers shared by the calculations and the interface.
+  /// </summary>
+  public static class MathEx {
+
+    public const double
+      Deg2Rad = Math.PI / 180,
+      DEG2RAD = Deg2Rad,
+      Rad2Deg = 180 / Math.PI,
+      RAD2DEG = Rad2Deg;
+
+    /// <summary>
+    /// Unit vector of a surface point, longitude east-positive, in the mirrored body axes with y
+    /// to the north pole.
+    /// </summary>
+    public static Vector3D LonLatDegToDecart(double lonDeg, double latDeg) {
+      var lon = lonDeg * Deg2Rad;
+      var lat = latDeg * Deg2Rad;
+      return new Vector3D(-Math.Cos(lat) * Math.Cos(lon), Math.Sin(lat), -Math.Cos(lat) * Math.Sin(lon));
+    }
+
+    /// <summary>
+    /// Floored modulo: the result lies in [0, b) for a positive b.
+    /// </summary>
+    public static double Remainder(double a, double b) {
+      var r = a - b * Math.Floor(a / b);
+      return r < b ? r : 0;
+    }
+
+    public static int Remainder(int a, int b) {
+      var r = a % b;
+      return r < 0 ? r + b : r;
+    }
+
+    public static double clamp(double value, double min, double max) {
+      return value < min ? min : (value > max ? max : value);
+    }
+
+    public static double clamp01(double value) {
+      return clamp(value, 0, 1);
+    }
+
+    /// <summary>
+    /// Cubic Hermite curve from p0 with slope v0 at t = 0 to p1 with slope v1 at t = T.
+    /// </summary>
+    public static double Spline(double p0, double p1, double v0, double v1, double T, double t) {
+      var s = t / T;
+      var s2 = s * s;
+      var s3 = s2 * s;
+      return (2 * s3 - 3 * s2 + 1) * p0 + (s3 - 2 * s2 + s) * T * v0 + (-2 * s3 + 3 * s2) * p1 + (s3 - s2) * T * v1;
+    }
+
+    /// <summary>
+    /// Moves value toward target by at most maxStep, landing exactly on it.
+    /// </summary>
+    public static void go_to(ref float value, float target, float maxStep) {
+      if (Math.Abs(target - value) <= maxStep) {
+        value = target;
+      } else {
+        value += Math.Sign(target - value) * maxStep;
+      }
+    }
+  }
+}
