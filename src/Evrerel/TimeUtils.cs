@@ -66,9 +66,8 @@ namespace Evrerel {
     /// </summary>
 
     public static double StartOfDay(double JD, double timeShift) {
-      // JD days start at noon, so adding 0.5 makes dt the fraction since midnight, in [-0.5, 0.5]
-      // from IEEERemainder.
-      var dt = Math.IEEERemainder(JD + 0.5, 1);//оставшаяся доля дня
+      // JD days start at noon, so adding 0.5 makes dt the fraction since midnight, in [0, 1).
+      var dt = MathEx.Remainder(JD + 0.5, 1);//оставшаяся доля дня
       double dNext = 0;
       //dt - доля дня, dts = dt - timeShift - доля дня со сдвигом, (1 - dt) - остаток со сдвигом
       if (dt < 0.5) { //если доля дня меньше половины, нам нужно выяснить, надо ли взять предыдущий день
