@@ -126,9 +126,9 @@ namespace Evrerel.Astronomy {
           return ret;
         } else {
           var baseFrame = _bodyFrame.getOrientation(jd);
-          // The equator orientation is composed after the body frame, so the rotation model is
-          // expressed relative to that frame.
-          return baseFrame * ret;
+          // The body frame is applied first, so the rotation model is expressed relative to that
+          // frame.
+          return ret * baseFrame;
         }
       }
     }

@@ -173,14 +173,14 @@ namespace Evrerel.Astronomy
         public static IBodyMath deimos;
 
         static MarsMoons() {
-            // Named arguments keep the many doubles of EllipticalOrbit from being swapped;
-            // inDegrees: false is passed for every orbit here.
+            // Named arguments name each of the many doubles of EllipticalOrbit; the angles are in
+            // degrees, and inDegrees: false has them converted to radians.
             phobos = new BodyMath(
                 new EllipticalOrbit(
                     orbit: 9235.604280000001,
                     eccentricity: 0.0151,
-                    ascendingNode: 1.082,
-                    inclination: 16.946,
+                    inclination: 1.082,
+                    ascendingNode: 16.946,
                     argOfPericenter: 157.116,
                     meanAnomaly: 271.138,
                     period: 0.31891023,
@@ -198,8 +198,8 @@ namespace Evrerel.Astronomy
                 new EllipticalOrbit(
                     orbit: 23455.457144,
                     eccentricity: 0.00033,
-                    ascendingNode: 1.791,
-                    inclination: 318.37,
+                    inclination: 1.791,
+                    ascendingNode: 318.37,
                     argOfPericenter: 358.233,
                     meanAnomaly: 158.554,
                     period: 1.2624407,
@@ -373,8 +373,8 @@ namespace Evrerel.Astronomy
                 new EllipticalOrbit(
                     orbit: 354757.17961,
                     eccentricity: 0.00002285,
-                    ascendingNode: 156.82624,
-                    inclination: 147.899288,
+                    inclination: 156.82624,
+                    ascendingNode: 147.899288,
                     argOfPericenter: 293.09240,
                     meanAnomaly: 315.726316,
                     period: 5.8768541,
@@ -393,8 +393,8 @@ namespace Evrerel.Astronomy
             new EllipticalOrbit(
                     orbit: 73445.0328,
                     eccentricity: 0.0014,
-                    ascendingNode: 0.744,
-                    inclination: 324.857,
+                    inclination: 0.744,
+                    ascendingNode: 324.857,
                     argOfPericenter: 215.004,
                     meanAnomaly: 157.543,
                     period: 0.554654,
@@ -413,8 +413,8 @@ namespace Evrerel.Astronomy
             new EllipticalOrbit(
                     orbit: 117529.38241175,
                     eccentricity: 0.0005,
-                    ascendingNode: 1.09,
-                    inclination: 330.943,
+                    inclination: 1.09,
+                    ascendingNode: 330.943,
                     argOfPericenter: 267.246,
                     meanAnomaly: 213.916,
                     period: 1.122315,
@@ -434,8 +434,8 @@ namespace Evrerel.Astronomy
                 new EllipticalOrbit(
                     orbit: 1371733.392,
                     eccentricity: 0.7512,
-                    ascendingNode: 28.385,
-                    inclination: 190.678,
+                    inclination: 28.385,
+                    ascendingNode: 190.678,
                     argOfPericenter: 17.69,
                     meanAnomaly: 36.056,
                     period: 360.13619,
@@ -467,8 +467,8 @@ namespace Evrerel.Astronomy
                 new EllipticalOrbit(
                     orbit: 2035.9818396,
                     eccentricity: 0.003484,
-                    ascendingNode: 96.168,
-                    inclination: 223.0539,
+                    inclination: 96.168,
+                    ascendingNode: 223.0539,
                     argOfPericenter: 337.92,
                     meanAnomaly: -483.0139,
                     period: 6.387206,
@@ -488,8 +488,8 @@ namespace Evrerel.Astronomy
                 new EllipticalOrbit(
                     orbit: 17466.3345384,
                     eccentricity: 0.003484,
-                    ascendingNode: 96.168,
-                    inclination: 223.0539,
+                    inclination: 96.168,
+                    ascendingNode: 223.0539,
                     argOfPericenter: 157.92,
                     meanAnomaly: -123.0139,
                     period: 6.387206,

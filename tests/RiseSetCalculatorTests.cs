@@ -1,0 +1,43 @@
+using System;
+using Evrerel;
+using Evrerel.Astronomy;
+using Evrerel.MathLib;
+using Xunit;
+
+public class RiseSetCalculatorTests {
+
+  /// <summary>
+  /// The Sun's altitude in degrees seen from a place on the Earth.
+  /// </summary>
+  static RiseSetCalculator.AltitudeAngleHandler SunAltitude(double latitude, double longitude) {
+    var place = new StationaryBodyMath(PrimaryPlanets.earth, latitude, longitude, 1);
+    return jd => {
+      var up = place.GetPosition(jd);
+      return 90 - Vector3D.Angle(up, -PrimaryPlanets.earth.GetPosition(jd) - up) * MathEx.Rad2Deg;
+    };
+  }
+
+  static double Utc(int y, int mo, int d, int h = 0, int mi = 0) {
+    return AstroDate.UTCtoTDB(new DateTime(y, mo, d, h, mi, 0, DateTimeKind.Utc));
+  }
+
+  [Fact]
+  public void SunriseAndSunsetInLondonAtMidsummer() {
+    // Published: sunrise 04:43, sunset 21:21 BST on 20 June 2024.
+    var london = SunAltitude(51.5074, -0.1278);
+    var rise = RiseSetCalculator.RiseTime(Utc(2024, 6, 20), london, 0.833);
+    var set = RiseSetCalculator.SetAfterRiseTime(Utc(2024, 6, 20), rise, london, 0.833);
+    Assert.InRange((rise - Utc(2024, 6, 20, 3, 43)) * 1440, -3, 3);
+    Assert.InRange((set - Utc(2024, 6, 20, 20, 21)) * 1440, -3, 3);
+    var noon = RiseSetCalculator.MaximalRiseTime(Utc(2024, 6, 20), london);
+    Assert.InRange((noon - Utc(2024, 6, 20, 12, 2)) * 1440, -3, 3);
+    Assert.InRange(RiseSetCalculator.MaximalRiseAngle(Utc(2024, 6, 20), london), 61.5, 62.5);
+  }
+
+  [Fact]
+  public void NoSunriseInPolarNight() {
+    var tromso = SunAltitude(69.65, 18.96);
+    Assert.Equal(0, RiseSetCalculator.RiseTime(Utc(2024, 12, 21), tromso, 0.833));
+    Assert.Equal(0, RiseSetCalculator.SetAfterRiseTime(Utc(2024, 12, 21), 0, tromso, 0.833));
+  }
+}
