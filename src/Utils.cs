@@ -1,9 +1,17 @@
 using System.IO;
+using UnityEngine;
 
 /// <summary>
 /// Helpers shared by the library and the app.
 /// </summary>
 public static class Utils {
+
+	/// <summary>
+	/// Design units to pixels: the screen's density over the 160 dpi of a design unit.
+	/// </summary>
+	public static float PixelScale(float designUnits) {
+		return designUnits * (Screen.dpi > 0 ? Screen.dpi / 160 : 1);
+	}
 
 	/// <summary>
 	/// The text of a file under StreamingAssets, by its full path.
