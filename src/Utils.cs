@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using UnityEngine;
 
@@ -17,13 +18,34 @@ public static class Utils {
 	/// The text of a file under StreamingAssets, by its full path.
 	/// </summary>
 	public static string LoadTextFromStreamingAssets(string fullPath) {
-	  return File.ReadAllText(fullPath);
+		return File.ReadAllText(fullPath);
 	}
 
 	/// <summary>
 	/// The bytes of a file under StreamingAssets, by its full path.
 	/// </summary>
 	public static byte[] LoadBinaryFromStreamingAssets(string fullPath) {
-	  return File.ReadAllBytes(fullPath);
+		return File.ReadAllBytes(fullPath);
+	}
+
+	/// <summary>
+	/// Runs update on every material of every renderer under the transform.
+	/// </summary>
+	public static void UpdateMaterialRecursively(this Transform transform, Action<Material> update) {
+		foreach (var renderer in transform.GetComponentsInChildren<Renderer>(true)) {
+			foreach (var material in renderer.materials) {
+				update(material);
+			}
+		}
+	}
+
+	/// <summary>
+	/// Runs update on the transform and every transform under it.
+	/// </summary>
+	public static void UpdateTransformRecursively(this Transform transform, Action<Transform> update) {
+		update(transform);
+		foreach (Transform child in transform) {
+			child.UpdateTransformRecursively(update);
+		}
 	}
 }

@@ -1,12 +1,37 @@
-// Stand-in for UnityEngine.Application: the streaming assets are the folder copied beside the program.
+// Stand-in for UnityEngine.Application: always playing, on Android; the data folders beside the program.
 using System;
 using System.IO;
 
 namespace UnityEngine {
 
   public static class Application {
+    static string persistent;
+
+    public static bool isPlaying { get { return true; } }
+
+    public static RuntimePlatform platform { get; set; } = RuntimePlatform.Android;
+
+    /// <summary>
+    /// The player settings: bundle id, version and product name, settable by the host.
+    /// </summary>
+    public static string identifier { get; set; } = string.Empty;
+    public static string version { get; set; } = string.Empty;
+    public static string productName { get; set; } = string.Empty;
+
     public static string streamingAssetsPath {
       get { return Path.Combine(AppContext.BaseDirectory, "StreamingAssets"); }
+    }
+
+    /// <summary>
+    /// The folder exists once read, as Unity's does. Settable, which Unity's is not.
+    /// </summary>
+    public static string persistentDataPath {
+      get {
+        var path = persistent ?? Path.Combine(AppContext.BaseDirectory, "PersistentData");
+        Directory.CreateDirectory(path);
+        return path;
+      }
+      set { persistent = value; }
     }
   }
 

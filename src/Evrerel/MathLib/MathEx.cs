@@ -1,4 +1,5 @@
 using System;
+using UnityEngine;
 
 namespace Evrerel.MathLib {
   /// <summary>
@@ -51,6 +52,37 @@ namespace Evrerel.MathLib {
       var s2 = s * s;
       var s3 = s2 * s;
       return (2 * s3 - 3 * s2 + 1) * p0 + (s3 - 2 * s2 + s) * T * v0 + (-2 * s3 + 3 * s2) * p1 + (s3 - s2) * T * v1;
+    }
+
+    /// <summary>
+    /// Maps value from [fromA, fromB] onto [toA, toB], clamped to the target range.
+    /// </summary>
+    public static float RemapToRange(float value, float fromA, float fromB, float toA, float toB) {
+      var k = (float)clamp01((value - fromA) / (fromB - fromA));
+      return toA + (toB - toA) * k;
+    }
+
+    /// <summary>
+    /// A local point to the world, for an object at pos turned by rot and scaled by scale.
+    /// </summary>
+    public static Vector3D TransformPoint(Vector3D local, Vector3D pos, QuaternionD rot, Vector3D scale) {
+      return pos + rot * new Vector3D(local.x * scale.x, local.y * scale.y, local.z * scale.z);
+    }
+
+    public static Vector3D InverseTransformPoint(Vector3D world, Vector3D pos, QuaternionD rot, Vector3D scale) {
+      var local = QuaternionD.Conjugate(rot) * (world - pos);
+      return new Vector3D(local.x / scale.x, local.y / scale.y, local.z / scale.z);
+    }
+
+    /// <summary>
+    /// A direction from the viewer to pixels from the screen centre, for a view turned by
+    /// viewRotation whose half height spans tanHalfFov; z is the depth along the view, negative
+    /// behind the viewer.
+    /// </summary>
+    public static Vector3D WorldToScreenCenteredPoint(Vector3D dirFromViewer, QuaternionD viewRotation, double tanHalfFov) {
+      var v = QuaternionD.Conjugate(viewRotation) * dirFromViewer;
+      var k = Screen.height / 2.0 / (tanHalfFov * v.z);
+      return new Vector3D(v.x * k, v.y * k, v.z);
     }
 
     /// <summary>

@@ -347,6 +347,7 @@ namespace Evrerel.Sky
             set
             {
                 Debug.Log("Turn Mode " + value + " for " + solarObject.name);
+                _surfaceMode = value;
                 actionQueue.UpdatePriority();
                 string mode = value;
                 // An empty mode turns base mode on, in which a surface that finishes closing is

@@ -34,6 +34,34 @@ namespace Evrerel.Sky {
 			return value.ToString("0.##", CultureInfo.InvariantCulture);
 		}
 
+		/// <summary>
+		/// An angle as "45.965° N", with the suffix of its sign.
+		/// </summary>
+		public static string FormatLonLat(double deg, string posSuffix, string negSuffix, int decimals) {
+			return Math.Abs(deg).ToString("F" + decimals, CultureInfo.InvariantCulture) + "° " + (deg < 0 ? negSuffix : posSuffix);
+		}
+
+		/// <summary>
+		/// A period in years, shown in years, days, hours or minutes, whichever is at least 1.
+		/// </summary>
+		public static string FormatPeriod(double years) {
+			var days = years * 365.25;
+			if (years >= 1) {
+				return FormatValue(years) + " years";
+			}
+			if (days >= 1) {
+				return FormatValue(days) + " days";
+			}
+			if (days * 24 >= 1) {
+				return FormatValue(days * 24) + " h";
+			}
+			return FormatValue(days * 1440) + " min";
+		}
+
+		public static string FormatKM(double km) {
+			return km.ToString("#,0", CultureInfo.InvariantCulture) + " km";
+		}
+
 		public static string FormatDistanceLY(double ly) {
 			return ly.ToString(ly < 100 ? "0.#" : "#,0", CultureInfo.InvariantCulture) + " ly";
 		}

@@ -30,7 +30,7 @@ namespace Evrerel.Sky {
 		/// The scene position; not a catalogue column.
 		/// </summary>
 		[Ignore]
-		public Vector3D position {
+		public virtual Vector3D position {
 			get;
 			set;
 		}

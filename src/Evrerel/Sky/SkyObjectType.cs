@@ -7,6 +7,8 @@ namespace Evrerel.Sky {
 		Constellation,
 		Comet,
 		Mission,
-		UFO
+		UFO,
+		Planet,
+		Satellite
 	}
 }

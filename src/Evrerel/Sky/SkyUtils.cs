@@ -32,6 +32,14 @@ namespace Evrerel.Sky {
 		}
 
 		/// <summary>
+		/// The on-screen size, in the unit of screenSize, of a sphere of that radius at that distance,
+		/// for a view whose half height spans tan.
+		/// </summary>
+		public static float PixelSizeByRadius(double screenSize, double tan, double radius, double distance) {
+			return (float)(screenSize * radius / (distance * tan));
+		}
+
+		/// <summary>
 		/// The unit vector in the scene (Unity axes of the J2000 ecliptic) to right ascension ra in
 		/// hours and declination dec in degrees on the J2000 equator.
 		/// </summary>

@@ -1,0 +1,6 @@
+// Namespaces that the files import but whose parts are not in this tree; declared so that the
+// imports resolve.
+namespace Evrerel.Astrodynamics { }
+namespace Evrerel.Environment { }
+namespace Evrerel.Unity.Environment { }
+namespace Evrerel.ResourceManagement { }

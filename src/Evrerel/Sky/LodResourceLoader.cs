@@ -1,0 +1,58 @@
+using System;
+using System.IO;
+using UnityEngine;
+
+namespace Evrerel.Sky {
+	/// <summary>
+	/// Loads meshes and textures from Resources or StreamingAssets. Loads finish at once: the work
+	/// comes back completed and its callback is not called, so the caller takes the result from
+	/// it. Art is a blank placeholder: a StreamingAssets mesh is a blank mesh, a texture a blank
+	/// texture of the image's size; a missing file fails with a null result.
+	/// </summary>
+	public class LodResourceLoader {
+		static LodResourceLoader mainLoader;
+
+		public static LodResourceLoader MainLoader {
+			get {
+				if (mainLoader == null) {
+					mainLoader = new LodResourceLoader();
+				}
+				return mainLoader;
+			}
+		}
+
+		public LoadWork<Mesh> EnqueueLoadMeshAsync(string path, object lodInfo = null, Action<LodResource<Mesh>> onLoadCompleted = null, ResourceSourceType sourceType = ResourceSourceType.StreamingAssets, object userData = null) {
+			return Load<Mesh>(path, sourceType, file => new Mesh { name = Path.GetFileNameWithoutExtension(file) });
+		}
+
+		public LoadWork<Texture> LoadTextureAsync(string path, object lodInfo = null, Action<LodResource<Texture>> onLoadCompleted = null, ResourceSourceType sourceType = ResourceSourceType.StreamingAssets, object userData = null) {
+			return Load<Texture>(path, sourceType, file => new Texture2D(ImageSize(file, 16), ImageSize(file, 20)) { name = Path.GetFileNameWithoutExtension(file) });
+		}
+
+		LoadWork<T> Load<T>(string path, ResourceSourceType sourceType, Func<string, T> fromFile) where T : UnityEngine.Object {
+			var work = new LoadWork<T>();
+			T asset;
+			if (sourceType == ResourceSourceType.Resources) {
+				asset = Resources.Load(path) as T;
+			} else {
+				var full = Path.Combine(Application.streamingAssetsPath, path);
+				var dir = Path.GetDirectoryName(full);
+				var files = Directory.Exists(dir) ? Directory.GetFiles(dir, Path.GetFileName(full) + ".*") : new string[0];
+				asset = files.Length > 0 ? fromFile(files[0]) : null;
+			}
+			work.Complete(asset == null ? null : new LodResource<T>(asset));
+			return work;
+		}
+
+		/// <summary>
+		/// A PNG's width (offset 16) or height (offset 20), big-endian.
+		/// </summary>
+		static int ImageSize(string file, int offset) {
+			byte[] header;
+			using (var reader = new BinaryReader(File.OpenRead(file))) {
+				header = reader.ReadBytes(24);
+			}
+			return header[offset] << 24 | header[offset + 1] << 16 | header[offset + 2] << 8 | header[offset + 3];
+		}
+	}
+}

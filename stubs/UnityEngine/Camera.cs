@@ -1,0 +1,193 @@
+// Stand-in for UnityEngine.Camera: settings and Unity's projection math; Render draws nothing.
+using System.Collections.Generic;
+
+namespace UnityEngine {
+
+  /// <summary>
+  /// Clip space runs from -1 to 1 as in OpenGL, and the camera looks down its -Z in view space.
+  /// </summary>
+  public class Camera : Behaviour {
+    public float fieldOfView { get; set; } = 60;
+    public float nearClipPlane { get; set; } = 0.3f;
+    public float farClipPlane { get; set; } = 1000;
+    public bool orthographic { get; set; }
+    public float orthographicSize { get; set; } = 5;
+    public float depth { get; set; }
+    public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
+    public Color backgroundColor { get; set; } = new Color(0.192f, 0.302f, 0.475f, 0);
+    public RenderTexture targetTexture { get; set; }
+    public int cullingMask { get; set; } = -1;
+    public Rect rect { get; set; } = new Rect(0, 0, 1, 1);
+    float m_Aspect = -1;
+    bool m_CustomProjection;
+    Matrix4x4 m_Projection;
+
+    /// <summary>
+    /// Not Unity's: how many times Render or RenderWithShader was called.
+    /// </summary>
+    public int renderCount { get; private set; }
+
+    /// <summary>
+    /// The camera rendering now; null outside Render.
+    /// </summary>
+    public static Camera current { get; internal set; }
+
+    /// <summary>
+    /// The first enabled camera tagged "MainCamera".
+    /// </summary>
+    public static Camera main {
+      get {
+        foreach (var camera in allCameras) {
+          if (camera.tag == "MainCamera") {
+            return camera;
+          }
+        }
+        return null;
+      }
+    }
+
+    public static Camera[] allCameras {
+      get {
+        var found = new List<Camera>();
+        lock (PlayerLoop.sync) {
+          foreach (var go in PlayerLoop.objects) {
+            if (go.destroyed || !go.activeInHierarchy) {
+              continue;
+            }
+            foreach (var c in go.components) {
+              var camera = c as Camera;
+              if (camera != null && !camera.destroyed && camera.enabled) {
+                found.Add(camera);
+              }
+            }
+          }
+        }
+        return found.ToArray();
+      }
+    }
+
+    /// <summary>
+    /// Width over height of the view, unless set.
+    /// </summary>
+    public float aspect {
+      get {
+        if (m_Aspect > 0) {
+          return m_Aspect;
+        }
+        var r = pixelRect;
+        return r.height > 0 ? r.width / r.height : 1;
+      }
+      set { m_Aspect = value; }
+    }
+
+    /// <summary>
+    /// The viewport in pixels of the target texture, or of the screen.
+    /// </summary>
+    public Rect pixelRect {
+      get {
+        float w = targetTexture != null ? targetTexture.width : Screen.width;
+        float h = targetTexture != null ? targetTexture.height : Screen.height;
+        return new Rect(rect.x * w, rect.y * h, rect.width * w, rect.height * h);
+      }
+    }
+
+    public int pixelWidth { get { return (int)pixelRect.width; } }
+    public int pixelHeight { get { return (int)pixelRect.height; } }
+
+    public Matrix4x4 projectionMatrix {
+      get {
+        if (m_CustomProjection) {
+          return m_Projection;
+        }
+        if (orthographic) {
+          var a = aspect;
+          return Matrix4x4.Ortho(-orthographicSize * a, orthographicSize * a, -orthographicSize, orthographicSize, nearClipPlane, farClipPlane);
+        }
+        return Matrix4x4.Perspective(fieldOfView, aspect, nearClipPlane, farClipPlane);
+      }
+      set {
+        m_Projection = value;
+        m_CustomProjection = true;
+      }
+    }
+
+    public Matrix4x4 worldToCameraMatrix {
+      get { return Matrix4x4.Scale(new Vector3(1, 1, -1)) * Matrix4x4.TRS(transform.position, transform.rotation, Vector3.one).inverse; }
+    }
+
+    /// <summary>
+    /// Screen pixels from the bottom left; z is the distance in front of the camera.
+    /// </summary>
+    public Vector3 WorldToScreenPoint(Vector3 position) {
+      var view = worldToCameraMatrix.MultiplyPoint3x4(position);
+      var clip = projectionMatrix * new Vector4(view.x, view.y, view.z, 1);
+      var w = clip.w == 0 ? 1e-7f : clip.w;
+      var r = pixelRect;
+      return new Vector3(r.x + (clip.x / w + 1) * 0.5f * r.width, r.y + (clip.y / w + 1) * 0.5f * r.height, -view.z);
+    }
+
+    /// <summary>
+    /// The world point at screen pixel (x, y) and distance z in front of the camera.
+    /// </summary>
+    public Vector3 ScreenToWorldPoint(Vector3 position) {
+      var r = pixelRect;
+      var nx = (position.x - r.x) / r.width * 2 - 1;
+      var ny = (position.y - r.y) / r.height * 2 - 1;
+      var p = projectionMatrix;
+      var vz = -position.z;
+      var w = p.m32 * vz + p.m33;
+      // Solve the first two rows of the projection for the view x and y.
+      var bx = nx * w - p.m02 * vz - p.m03;
+      var by = ny * w - p.m12 * vz - p.m13;
+      var det = p.m00 * p.m11 - p.m01 * p.m10;
+      var vx = det == 0 ? 0 : (bx * p.m11 - by * p.m01) / det;
+      var vy = det == 0 ? 0 : (p.m00 * by - p.m10 * bx) / det;
+      return worldToCameraMatrix.inverse.MultiplyPoint3x4(new Vector3(vx, vy, vz));
+    }
+
+    public Ray ScreenPointToRay(Vector3 position) {
+      var near = ScreenToWorldPoint(new Vector3(position.x, position.y, nearClipPlane));
+      var far = ScreenToWorldPoint(new Vector3(position.x, position.y, farClipPlane));
+      return new Ray(near, far - near);
+    }
+
+    public void Render() {
+      var previous = current;
+      current = this;
+      renderCount++;
+      current = previous;
+    }
+
+    public void RenderWithShader(Shader shader, string replacementTag) {
+      Render();
+    }
+
+    public void SetTargetBuffers(RenderBuffer colorBuffer, RenderBuffer depthBuffer) {
+      targetTexture = colorBuffer.texture;
+    }
+
+    /// <summary>
+    /// Takes the other camera's settings, its place and turn, and its layer.
+    /// </summary>
+    public void CopyFrom(Camera other) {
+      fieldOfView = other.fieldOfView;
+      nearClipPlane = other.nearClipPlane;
+      farClipPlane = other.farClipPlane;
+      orthographic = other.orthographic;
+      orthographicSize = other.orthographicSize;
+      depth = other.depth;
+      clearFlags = other.clearFlags;
+      backgroundColor = other.backgroundColor;
+      targetTexture = other.targetTexture;
+      cullingMask = other.cullingMask;
+      rect = other.rect;
+      m_Aspect = other.m_Aspect;
+      m_CustomProjection = other.m_CustomProjection;
+      m_Projection = other.m_Projection;
+      transform.position = other.transform.position;
+      transform.rotation = other.transform.rotation;
+      gameObject.layer = other.gameObject.layer;
+    }
+  }
+
+}

@@ -1,0 +1,15 @@
+// Stand-in for UnityEngine.HeaderAttribute: the editor's heading above a field; no effect here.
+using System;
+
+namespace UnityEngine {
+
+  [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
+  public sealed class HeaderAttribute : Attribute {
+    public readonly string header;
+
+    public HeaderAttribute(string header) {
+      this.header = header;
+    }
+  }
+
+}

@@ -1,0 +1,11 @@
+// Stand-in for UnityEngine.TextureFormat: the pixel formats named by the project.
+namespace UnityEngine {
+
+  public enum TextureFormat {
+    Alpha8 = 1,
+    RGB24 = 3,
+    RGBA32 = 4,
+    ARGB32 = 5
+  }
+
+}

@@ -1,0 +1,15 @@
+// Stand-in for UnityEngine.TooltipAttribute: the editor's tooltip of a field; no effect here.
+using System;
+
+namespace UnityEngine {
+
+  [AttributeUsage(AttributeTargets.Field)]
+  public sealed class TooltipAttribute : Attribute {
+    public readonly string tooltip;
+
+    public TooltipAttribute(string tooltip) {
+      this.tooltip = tooltip;
+    }
+  }
+
+}
