@@ -3,6 +3,9 @@ using Evrerel.Astronomy;
 using Evrerel.MathLib;
 using Zeptomoby.OrbitTools;
 
+// The bodies' caches and the engine's scene are shared, so the tests run one at a time.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 /// <summary>
 /// Wires the caches of the bodies a trajectory reads, parents first, as the program does.
 /// </summary>

@@ -300,9 +300,9 @@ namespace Evrerel.Sky
 
                 currentAction.Playing = true;
 
-                // The surface calls back into OnActionFinish, which clears the current action and
-                // pulls the next one, keeping the chain going until the queue is empty.
-                surface.VisibilityChangeFinished = OnActionFinish;
+                // The surface calls back into OnActionFinish once, which clears the current action
+                // and pulls the next one, keeping the chain going until the queue is empty.
+                surface.VisibilityChangeFinished = () => { surface.VisibilityChangeFinished = null; OnActionFinish(); };
                 surface.Launch(currentAction.Open);
             }
         }

@@ -1,0 +1,92 @@
+using System;
+using UnityEngine;
+using Evrerel.Sky;
+
+/// <summary>
+/// The stand-in for the project's asset files: every prefab the code loads by path, built from the
+/// project's classes and wired as the inspector would wire them.
+/// </summary>
+public static class Registry {
+	static bool registered;
+
+	public static void Register() {
+		if (registered) {
+			return;
+		}
+		registered = true;
+		Surface<SpriteSurface>("AtlasSurface", null);
+		Surface<CloudsSurface>("BumpCloudsSurface", typeof(LodResourceLoaderObject));
+		Surface<SolidSurface>("BumpSurface", typeof(LodResourceLoaderObject));
+		Surface<CometSurface>("CometlSurface", typeof(LodResourceLoaderObject));
+		Resources.RegisterPrefab("Prefabs/Solar/Surface/CometPointTailSurface", () => {
+			var surface = Surface<CometTailSurface>("CometPointTailSurface", null)();
+			surface.GetComponent<CometTailSurface>().tail = Part("tail", surface.transform).AddComponent<PlainLineMesh>();
+			return surface;
+		});
+		Surface<FakeLandSurface>("FakeLandSurface", typeof(PrefabResourceLoaderObject));
+		Resources.RegisterPrefab("Prefabs/Solar/Surface/InteriorSurface", () => {
+			var surface = Surface<InteriorSurface>("InteriorSurface", null)();
+			var interior = surface.GetComponent<InteriorSurface>();
+			interior.o1 = Part("o1", surface.transform, 3);
+			interior.o1.AddComponent<EffectSun>().enabled = false;
+			interior.o2 = Part("o2", surface.transform, 2);
+			return surface;
+		});
+		Surface<SpriteSurface>("MissionSurface", null);
+		Surface<SolidSurface>("MoonSurface", typeof(LodResourceLoaderObject));
+		Surface<SolidSurface>("PanoramaSurface", typeof(LodResourceLoaderObject));
+		Surface<SpriteSurface>("PointSurface", null);
+		Surface<SolidSurface>("RingSurface", typeof(LodResourceLoaderObject));
+		Surface<SpriteSurface>("ShadowSurface", null);
+		Surface<SmallSurface>("SmallSurface", typeof(LodResourceLoaderObject));
+		Surface<SolidSurface>("SolidSurface", typeof(LodResourceLoaderObject));
+		Surface<SolidSurface>("SunSurface", typeof(LodResourceLoaderObject));
+		Surface<HDSurface>("HDSurface", null);
+		Surface<SpriteSurface>("MissionsSurface", null);
+		Surface<SolidSurface>("SaturnSurface", typeof(LodResourceLoaderObject));
+		Surface<SolidSurface>("UranusSurface", typeof(LodResourceLoaderObject));
+		Resources.RegisterPrefab("Solar/Landings/Moon/FakeSurface", () => Part("FakeSurface", null));
+		Resources.RegisterPrefab("Solar/Satellites/Models/Default", () => {
+			var model = new GameObject("Default");
+			Part("Body", model.transform);
+			Part("Panels", model.transform);
+			return model;
+		});
+	}
+
+	/// <summary>
+	/// A surface prefab: its mesh, renderer and loader, and the surface wired to them.
+	/// </summary>
+	static Func<GameObject> Surface<T>(string name, Type loader) where T : BaseSurface {
+		Func<GameObject> build = () => {
+			var go = Part(name, null);
+			if (loader != null) {
+				go.AddComponent(loader);
+				if (loader == typeof(PrefabResourceLoaderObject)) {
+					go.GetComponent<PrefabResourceLoaderObject>().sourcePath = string.Empty;
+				}
+			}
+			var surface = go.AddComponent<T>();
+			surface.meshFilter = go.GetComponent<MeshFilter>();
+			surface.meshRenderer = go.GetComponent<MeshRenderer>();
+			return go;
+		};
+		Resources.RegisterPrefab("Prefabs/Solar/Surface/" + name, build);
+		return build;
+	}
+
+	/// <summary>
+	/// An object with a mesh and a renderer of that many materials.
+	/// </summary>
+	static GameObject Part(string name, Transform parent, int materials = 1) {
+		var go = new GameObject(name);
+		go.transform.SetParent(parent, false);
+		go.AddComponent<MeshFilter>();
+		var slots = new Material[materials];
+		for (int i = 0; i < materials; i++) {
+			slots[i] = new Material(Shader.Find("Surface/Planet"));
+		}
+		go.AddComponent<MeshRenderer>().sharedMaterials = slots;
+		return go;
+	}
+}
