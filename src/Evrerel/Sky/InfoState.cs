@@ -40,6 +40,8 @@ namespace Evrerel.Sky
         /// </summary>
         public static float AnimationAlpha(SkyObject obj)
         {
+            // A local copy, so that the object's own fade does not replace the shared one.
+            float infoFade = InfoState.infoFade;
             float saveInfoFade = infoFade;
             if (obj is SolarObject)
             {

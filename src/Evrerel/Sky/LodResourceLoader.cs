@@ -6,8 +6,8 @@ namespace Evrerel.Sky {
 	/// <summary>
 	/// Loads meshes and textures from Resources or StreamingAssets. Loads finish at once: the work
 	/// comes back completed and its callback is not called, so the caller takes the result from
-	/// it. Art is a blank placeholder: a StreamingAssets mesh is a blank mesh, a texture a blank
-	/// texture of the image's size; a missing file fails with a null result.
+	/// it. Art is a blank placeholder: a StreamingAssets mesh (.obj) is a blank mesh, a texture
+	/// (.png) a blank texture of the image's size; a missing file fails with a null result.
 	/// </summary>
 	public class LodResourceLoader {
 		static LodResourceLoader mainLoader;
@@ -22,23 +22,21 @@ namespace Evrerel.Sky {
 		}
 
 		public LoadWork<Mesh> EnqueueLoadMeshAsync(string path, object lodInfo = null, Action<LodResource<Mesh>> onLoadCompleted = null, ResourceSourceType sourceType = ResourceSourceType.StreamingAssets, object userData = null) {
-			return Load<Mesh>(path, sourceType, file => new Mesh { name = Path.GetFileNameWithoutExtension(file) });
+			return Load<Mesh>(path, ".obj", sourceType, file => new Mesh { name = Path.GetFileNameWithoutExtension(file) });
 		}
 
 		public LoadWork<Texture> LoadTextureAsync(string path, object lodInfo = null, Action<LodResource<Texture>> onLoadCompleted = null, ResourceSourceType sourceType = ResourceSourceType.StreamingAssets, object userData = null) {
-			return Load<Texture>(path, sourceType, file => new Texture2D(ImageSize(file, 16), ImageSize(file, 20)) { name = Path.GetFileNameWithoutExtension(file) });
+			return Load<Texture>(path, ".png", sourceType, file => new Texture2D(ImageSize(file, 16), ImageSize(file, 20)) { name = Path.GetFileNameWithoutExtension(file) });
 		}
 
-		LoadWork<T> Load<T>(string path, ResourceSourceType sourceType, Func<string, T> fromFile) where T : UnityEngine.Object {
+		LoadWork<T> Load<T>(string path, string extension, ResourceSourceType sourceType, Func<string, T> fromFile) where T : UnityEngine.Object {
 			var work = new LoadWork<T>();
 			T asset;
 			if (sourceType == ResourceSourceType.Resources) {
 				asset = Resources.Load(path) as T;
 			} else {
-				var full = Path.Combine(Application.streamingAssetsPath, path);
-				var dir = Path.GetDirectoryName(full);
-				var files = Directory.Exists(dir) ? Directory.GetFiles(dir, Path.GetFileName(full) + ".*") : new string[0];
-				asset = files.Length > 0 ? fromFile(files[0]) : null;
+				var file = Path.Combine(Application.streamingAssetsPath, path + extension);
+				asset = File.Exists(file) ? fromFile(file) : null;
 			}
 			work.Complete(asset == null ? null : new LodResource<T>(asset));
 			return work;

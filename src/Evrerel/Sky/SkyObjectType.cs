@@ -9,6 +9,7 @@ namespace Evrerel.Sky {
 		Mission,
 		UFO,
 		Planet,
-		Satellite
+		Satellite,
+		DeepSky
 	}
 }
