@@ -21,11 +21,18 @@ namespace UnityEngine {
     public RenderBuffer colorBuffer { get { return new RenderBuffer { texture = this }; } }
     public RenderBuffer depthBuffer { get { return new RenderBuffer { texture = this, depth = true }; } }
 
+    /// <summary>
+    /// Not Unity's: how many temporary targets are held and not released.
+    /// </summary>
+    public static int temporaryCount;
+
     public static RenderTexture GetTemporary(int width, int height, int depthBuffer = 0, RenderTextureFormat format = RenderTextureFormat.Default) {
+      temporaryCount++;
       return new RenderTexture(width, height, depthBuffer, format) { name = "TempBuffer" };
     }
 
     public static void ReleaseTemporary(RenderTexture temp) {
+      temporaryCount--;
     }
 
     public void DiscardContents() {

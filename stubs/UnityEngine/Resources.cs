@@ -75,6 +75,9 @@ namespace UnityEngine {
             case ".obj":
               asset = new Mesh();
               break;
+            case ".wav":
+              asset = new AudioClip();
+              break;
             default:
               asset = new TextAsset(File.ReadAllText(file));
               break;
@@ -88,6 +91,25 @@ namespace UnityEngine {
         }
         return null;
       }
+    }
+
+    /// <summary>
+    /// Every asset of that type in the folder, in name order.
+    /// </summary>
+    public static T[] LoadAll<T>(string folder) where T : Object {
+      var dir = Path.Combine(Folder, folder);
+      var found = new List<T>();
+      if (Directory.Exists(dir)) {
+        var names = Directory.GetFiles(dir);
+        Array.Sort(names, StringComparer.Ordinal);
+        foreach (var file in names) {
+          var asset = Load<T>(Path.Combine(folder, Path.GetFileNameWithoutExtension(file)));
+          if (asset != null && !found.Contains(asset)) {
+            found.Add(asset);
+          }
+        }
+      }
+      return found.ToArray();
     }
 
     static GameObject Prefab(string path) {

@@ -17,6 +17,15 @@ namespace UnityEngine {
     public static bool supportsAccelerometer = true;
     public static bool supportsGyroscope = true;
     public static bool supportsLocationService = true;
+
+    /// <summary>
+    /// Not Unity's: whether half-float targets render, settable.
+    /// </summary>
+    public static bool supportsHalfTargets = true;
+
+    public static bool SupportsRenderTextureFormat(RenderTextureFormat format) {
+      return format != RenderTextureFormat.ARGBHalf || supportsHalfTargets;
+    }
   }
 
 }

@@ -41,6 +41,13 @@ namespace Evrerel.Sky {
 		}
 
 		/// <summary>
+		/// Whether the object is taken up by the scene: selected, or being flown to.
+		/// </summary>
+		public static bool IsBusy(SkyObject obj) {
+			return obj != null && (obj == SelectedObject || obj == InfoState.skyObject && InfoState.IsAnimating);
+		}
+
+		/// <summary>
 		/// The viewer's projection × view × localToWorld, computed in doubles so that far objects keep
 		/// their precision. cameraOffset is the viewer's position in the frame whose origin is where
 		/// localToWorld puts the object.

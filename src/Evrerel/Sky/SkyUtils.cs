@@ -32,6 +32,21 @@ namespace Evrerel.Sky {
 		}
 
 		/// <summary>
+		/// The cell of the 128 star colours, from blue (B−V −0.4) to red (B−V 2.0).
+		/// </summary>
+		public static int ColorIndexFromBV(float bv) {
+			return (int)Mathf.Clamp((bv + 0.4f) / 2.4f * 128, 0, 127);
+		}
+
+		/// <summary>
+		/// The radius that looks pixelSize pixels large at that distance: PixelSizeByRadius turned
+		/// round.
+		/// </summary>
+		public static float RadiusByPixelSize(float screenHeight, double tan, double distance, float pixelSize) {
+			return (float)(pixelSize * distance * tan / screenHeight);
+		}
+
+		/// <summary>
 		/// The on-screen size, in the unit of screenSize, of a sphere of that radius at that distance,
 		/// for a view whose half height spans tan.
 		/// </summary>
