@@ -46,12 +46,49 @@ public static class Registry {
 		Surface<SolidSurface>("SaturnSurface", typeof(LodResourceLoaderObject));
 		Surface<SolidSurface>("UranusSurface", typeof(LodResourceLoaderObject));
 		Resources.RegisterPrefab("Solar/Landings/Moon/FakeSurface", () => Part("FakeSurface", null));
+		Resources.RegisterPrefab("Prefabs/Sky/SantaModel", () => {
+			var model = new GameObject("SantaModel");
+			var sleigh = Part("tw_santa_mid", model.transform);
+			Part("Particle System Left", sleigh.transform).AddComponent<ParticleSystem>().emissionRate = 20;
+			Part("Particle System Right", sleigh.transform).AddComponent<ParticleSystem>().emissionRate = 20;
+			return model;
+		});
+		Resources.RegisterPrefab("Prefabs/Sky/Santa", () => {
+			var go = new GameObject("Santa");
+			go.AddComponent<AudioSource>().clip = new AudioClip { name = "Jingle" };
+			var loader = go.AddComponent<PrefabResourceLoaderObject>();
+			loader.sourcePath = "Prefabs/Sky/SantaModel";
+			loader.sourceType = ResourceSourceType.Resources;
+			Wire(go.AddComponent<SantaGameObject>(), "prefabLoader", loader);
+			return go;
+		});
 		Resources.RegisterPrefab("Solar/Satellites/Models/Default", () => {
 			var model = new GameObject("Default");
 			Part("Body", model.transform);
 			Part("Panels", model.transform);
 			return model;
 		});
+	}
+
+	/// <summary>
+	/// The constellation figure: its three meshes, the stars, the lines and the background stars.
+	/// </summary>
+	public static T Figure<T>() where T : StarGraph {
+		var go = new GameObject("StarGraph");
+		go.SetActive(false);
+		Part("Vertices", go.transform);
+		Part("Lines", go.transform);
+		Part("FakeStars", go.transform);
+		var figure = go.AddComponent<T>();
+		go.SetActive(true);
+		return figure;
+	}
+
+	/// <summary>
+	/// Sets a field the inspector sets, private ones too.
+	/// </summary>
+	static void Wire(object component, string field, object value) {
+		component.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic).SetValue(component, value);
 	}
 
 	/// <summary>
@@ -78,7 +115,7 @@ public static class Registry {
 	/// <summary>
 	/// An object with a mesh and a renderer of that many materials.
 	/// </summary>
-	static GameObject Part(string name, Transform parent, int materials = 1) {
+	public static GameObject Part(string name, Transform parent, int materials = 1) {
 		var go = new GameObject(name);
 		go.transform.SetParent(parent, false);
 		go.AddComponent<MeshFilter>();
