@@ -57,6 +57,8 @@ public class SurfaceTests {
     var loader = surface.GetComponent<PrefabResourceLoaderObject>();
     Assert.Equal("Solar/Landings/Moon/FakeSurface", loader.sourcePath);
     body.LoadResources();
+    Assert.False(body.IsReady);
+    SolarScene.Frames(1);
     Assert.True(body.IsReady);
     var material = loader.lodGameObject.GetComponent<MeshRenderer>().material;
     InfoState.skyObject = mission;
@@ -147,8 +149,8 @@ public class SurfaceTests {
     Assert.Equal("Solar/Satellites/Models/Default", loader.sourcePath);
     Assert.False(model.IsReady);
     model.Load();
+    SolarScene.Frames(2);
     Assert.True(model.IsReady);
-    SolarScene.Frames(1);
     Assert.Equal(0.00001f, go.transform.localScale.x, 8);
     var material = loader.lodGameObject.transform.Find("Panels").GetComponent<MeshRenderer>().material;
     Assert.NotEqual(Vector4.zero, material.GetVector("_LightDir"));

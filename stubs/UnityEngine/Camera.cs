@@ -151,16 +151,36 @@ namespace UnityEngine {
       return new Ray(near, far - near);
     }
 
+    /// <summary>
+    /// Draws nothing; counts the render and, as Unity does after a camera renders, sends
+    /// OnRenderObject to the scripts with this camera as the current one.
+    /// </summary>
     public void Render() {
+      foreach (var script in gameObject.GetComponents<MonoBehaviour>()) {
+        if (PlayerLoop.Runs(script)) {
+          MonoBehaviour.Send(script, "OnPreRender");
+        }
+      }
+      RenderWithShader(null, null);
       var previous = current;
       current = this;
-      renderCount++;
+      foreach (var script in PlayerLoop.behaviours.ToArray()) {
+        if (PlayerLoop.Runs(script)) {
+          MonoBehaviour.Send(script, "OnRenderObject");
+        }
+      }
       current = previous;
     }
 
     public void RenderWithShader(Shader shader, string replacementTag) {
-      Render();
+      renderCount++;
+      renders.Add(this);
     }
+
+    /// <summary>
+    /// Not Unity's: every camera render in order, for reading back.
+    /// </summary>
+    public static readonly System.Collections.Generic.List<Camera> renders = new System.Collections.Generic.List<Camera>();
 
     public void SetTargetBuffers(RenderBuffer colorBuffer, RenderBuffer depthBuffer) {
       targetTexture = colorBuffer.texture;

@@ -45,6 +45,11 @@ namespace UnityEngine {
             MonoBehaviour.Send(script, "LateUpdate");
           }
         }
+        var cameras = Camera.allCameras;
+        Array.Sort(cameras, (a, b) => a.depth.CompareTo(b.depth));
+        foreach (var camera in cameras) {
+          camera.Render();
+        }
         RunDestroys();
         RunCoroutines(true);
         RunDestroys();
@@ -79,11 +84,14 @@ namespace UnityEngine {
         Random.InitState(0);
         Shader.ResetGlobals();
         RenderTexture.active = null;
+        RenderTexture.temporaryCount = 0;
         Camera.current = null;
+        Camera.renders.Clear();
+        Graphics.blits.Clear();
       }
     }
 
-    static bool Runs(MonoBehaviour script) {
+    internal static bool Runs(MonoBehaviour script) {
       return !script.destroyed && script.started && script.enabled && script.owner.activeInHierarchy;
     }
 

@@ -2,17 +2,25 @@ using UnityEngine;
 
 namespace Evrerel.Sky {
 	/// <summary>
-	/// Loads a prefab and puts a copy of it under this object.
+	/// Loads a prefab and puts a copy of it under this object. The load completes on the next frame,
+	/// as an asynchronous one does.
 	/// </summary>
 	public class PrefabResourceLoaderObject : BaseResourceLoaderObject {
 		public ResourceSourceType sourceType;
 		public string sourcePath;
 		public GameObject lodGameObject;
 
+		bool pending;
+
 		public override void LoadResources() {
-			if (lodGameObject != null) {
+			pending = lodGameObject == null;
+		}
+
+		void Update() {
+			if (!pending) {
 				return;
 			}
+			pending = false;
 			var prefab = Resources.Load(sourcePath) as GameObject;
 			if (prefab != null) {
 				lodGameObject = (GameObject)Instantiate(prefab);
@@ -22,6 +30,7 @@ namespace Evrerel.Sky {
 		}
 
 		public override void UnloadResources() {
+			pending = false;
 			IsReady = false;
 			if (lodGameObject != null) {
 				Destroy(lodGameObject);
