@@ -1,5 +1,7 @@
 using System;
 using UnityEngine;
+using Evrerel.Interface;
+using Evrerel.Interface.Feature;
 using Evrerel.Sky;
 
 /// <summary>
@@ -68,6 +70,77 @@ public static class Registry {
 			Part("Panels", model.transform);
 			return model;
 		});
+		Resources.RegisterPrefab("Prefabs/Interface/Alerts/Ok", () => Dialog<Alert>("Ok"));
+		Resources.RegisterPrefab("Prefabs/Interface/Alerts/OkCancel", () => Dialog<Alert>("OkCancel"));
+		Resources.RegisterPrefab("Prefabs/Interface/Alerts/Rate", () => {
+			var go = Dialog<Rate>("Rate");
+			var rate = go.GetComponent<Rate>();
+			for (int i = 0; i < rate.stars.Length; i++) {
+				rate.stars[i] = Labelled("Star" + (i + 1), go.transform);
+			}
+			return go;
+		});
+		Resources.RegisterPrefab("Prefabs/Captions/CaptionText", () => {
+			var go = new GameObject("CaptionText");
+			var caption = go.AddComponent<Caption>();
+			caption.font = new Font("Default");
+			caption.characterSize = 12;
+			go.GetComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("GUI/Text Shader"));
+			return go;
+		});
+	}
+
+	/// <summary>
+	/// The interface root as the scene holds it: the panel manager, and the alert manager with its
+	/// three alerts and the app's id.
+	/// </summary>
+	public static GameObject Interface() {
+		var root = new GameObject("Interface");
+		root.SetActive(false);
+		var panels = root.AddComponent<PanelManager>();
+		Wire(panels, "_parentTransform", root.transform);
+		var alerts = root.AddComponent<AlertManager>();
+		Wire(alerts, "_panelManager", panels);
+		Wire(alerts, "_okPrefab", Resources.Load<Alert>("Prefabs/Interface/Alerts/Ok"));
+		Wire(alerts, "_okCancelPrefab", Resources.Load<Alert>("Prefabs/Interface/Alerts/OkCancel"));
+		Wire(alerts, "_ratePrefab", Resources.Load<Rate>("Prefabs/Interface/Alerts/Rate"));
+		alerts._parentTransform = root.transform;
+		alerts.appIdentifier = root.AddComponent<AppIdentifier>();
+		Wire(alerts.appIdentifier, "_appId", "zodiac");
+		root.SetActive(true);
+		return root;
+	}
+
+	/// <summary>
+	/// A dialog: its title, its text, and its OK and cancel buttons.
+	/// </summary>
+	static GameObject Dialog<T>(string name) where T : Alert {
+		var go = new GameObject(name);
+		var alert = go.AddComponent<T>();
+		alert.titleText = Text("Title", go.transform);
+		alert.messageText = Text("Text", go.transform);
+		alert.okButton = Labelled("Ok", go.transform);
+		alert.cancelButton = Labelled("Cancel", go.transform);
+		return go;
+	}
+
+	static SpriteText Text(string name, Transform parent) {
+		var go = new GameObject(name);
+		go.transform.SetParent(parent, false);
+		var text = go.AddComponent<SpriteText>();
+		text.font = new Font("Default");
+		text.characterSize = 16;
+		go.GetComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("GUI/Text Shader"));
+		return text;
+	}
+
+	static Button Labelled(string name, Transform parent) {
+		var go = new GameObject(name);
+		go.transform.SetParent(parent, false);
+		var button = go.AddComponent<Button>();
+		button.DesignSize = new Vector2(160, 48);
+		button.normalControl = Text("Label", go.transform);
+		return button;
 	}
 
 	/// <summary>

@@ -15,7 +15,7 @@ public class LoadingCamera : Control
             loadingCamera = GetComponent<Camera>();
 
         // Recomputed every frame, so one world unit is one pixel after a resize or rotation.
-        loadingCamera.orthographicSize = Screen.height / 2;
+        loadingCamera.orthographicSize = Screen.height / 2f;
         loadingCamera.transform.position = new Vector3(0, 0, 0);
         Layout();
     }

@@ -4,3 +4,7 @@ namespace Evrerel.Astrodynamics { }
 namespace Evrerel.Environment { }
 namespace Evrerel.Unity.Environment { }
 namespace Evrerel.ResourceManagement { }
+namespace Evrerel.UI { }
+namespace Evrerel.Characters { }
+namespace Evrerel.Cartography { }
+namespace Evrerel.StarAtlas.Assets { }

@@ -18,6 +18,30 @@ namespace UnityEngine {
     public static string version { get; set; } = string.Empty;
     public static string productName { get; set; } = string.Empty;
 
+    /// <summary>
+    /// Not Unity's: every outside action the device was asked for (a URL opened, the app quit),
+    /// recorded and printed.
+    /// </summary>
+    public static readonly System.Collections.Generic.List<string> actions = new System.Collections.Generic.List<string>();
+
+    /// <summary>
+    /// Not Unity's: records and prints an outside action.
+    /// </summary>
+    public static void Record(string action) {
+      lock (actions) {
+        actions.Add(action);
+      }
+      Console.WriteLine("[device] " + action);
+    }
+
+    public static void OpenURL(string url) {
+      Record("open " + url);
+    }
+
+    public static void Quit() {
+      Record("quit");
+    }
+
     public static string streamingAssetsPath {
       get { return Path.Combine(AppContext.BaseDirectory, "StreamingAssets"); }
     }

@@ -120,6 +120,26 @@ namespace UnityEngine {
     }
 
     // The stand-in has one scene, so nothing is unloaded.
+    /// <summary>
+    /// The first active component of that type in the scene, or null.
+    /// </summary>
+    public static T FindObjectOfType<T>() where T : Object {
+      lock (PlayerLoop.sync) {
+        foreach (var go in PlayerLoop.objects) {
+          if (go.destroyed || !go.activeInHierarchy) {
+            continue;
+          }
+          foreach (var c in go.components) {
+            var found = c as T;
+            if (found != null && !c.destroyed) {
+              return found;
+            }
+          }
+        }
+        return null;
+      }
+    }
+
     public static void DontDestroyOnLoad(Object target) {
     }
 

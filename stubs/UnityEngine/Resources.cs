@@ -160,8 +160,14 @@ namespace UnityEngine {
       }
     }
 
-    // Nothing is held that the stand-in could free; the operation is done at once.
+    /// <summary>
+    /// Not Unity's: how many times unused assets were unloaded.
+    /// </summary>
+    public static int unloads;
+
+    // Nothing is held that the stand-in could free; the operation is counted and done at once.
     public static AsyncOperation UnloadUnusedAssets() {
+      unloads++;
       return new AsyncOperation(true);
     }
   }

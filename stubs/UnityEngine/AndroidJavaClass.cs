@@ -1,0 +1,13 @@
+// Stand-in for UnityEngine.AndroidJavaClass: a Java class of the device stand-in, answering its static methods.
+namespace UnityEngine {
+
+  public class AndroidJavaClass : AndroidJavaObject {
+    public AndroidJavaClass(string className) : base(className) {
+    }
+
+    public T CallStatic<T>(string methodName, params object[] args) {
+      return (T)Answer(methodName, args);
+    }
+  }
+
+}
