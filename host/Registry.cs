@@ -2,6 +2,7 @@ using System;
 using UnityEngine;
 using Evrerel.Interface;
 using Evrerel.Interface.Feature;
+using Evrerel.Interface.Menu;
 using Evrerel.Sky;
 
 /// <summary>
@@ -16,6 +17,16 @@ public static class Registry {
 			return;
 		}
 		registered = true;
+		Application.RegisterScene("Splash", () => new GameObject("RunApplication").AddComponent<RunApplication>());
+		Application.RegisterScene("Main", BuildMain);
+		Resources.RegisterPrefab("LoadingScreen/LoadingCamera", () => {
+			var go = new GameObject("LoadingCamera");
+			go.AddComponent<Camera>().orthographic = true;
+			var loading = go.AddComponent<LoadingCamera>();
+			loading.background = Image("Background", go.transform, new Vector2(64, 64), Control.Scale.PARENT);
+			loading.logo = Image("Logo", go.transform, new Vector2(100, 40), Control.Scale.NONE);
+			return go;
+		});
 		Surface<SpriteSurface>("AtlasSurface", null);
 		Surface<CloudsSurface>("BumpCloudsSurface", typeof(LodResourceLoaderObject));
 		Surface<SolidSurface>("BumpSurface", typeof(LodResourceLoaderObject));
@@ -77,9 +88,12 @@ public static class Registry {
 			var rate = go.GetComponent<Rate>();
 			for (int i = 0; i < rate.stars.Length; i++) {
 				rate.stars[i] = Labelled("Star" + (i + 1), go.transform);
+				rate.stars[i].DesignSize = new Vector2(48, 48);
+				rate.stars[i].BorderMin = new Vector2(60 * (i - 2), -10);
 			}
 			return go;
 		});
+		Resources.RegisterPrefab("Prefabs/Interface/Menu/MenuView", MenuView);
 		Resources.RegisterPrefab("Prefabs/Captions/CaptionText", () => {
 			var go = new GameObject("CaptionText");
 			var caption = go.AddComponent<Caption>();
@@ -88,6 +102,115 @@ public static class Registry {
 			go.GetComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("GUI/Text Shader"));
 			return go;
 		});
+	}
+
+	/// <summary>
+	/// The scene "Main": the sky viewer with its figure, labels, picture and cameras, the Milky
+	/// Way, and the interface with its buttons, panels and alerts, wired as the inspector wires
+	/// them; built inactive and started at once, as a loaded scene starts.
+	/// </summary>
+	static void BuildMain() {
+		var main = new GameObject("Main");
+		main.SetActive(false);
+		var mainCamera = NewCamera("MainCamera", main.transform, 1);
+		var galaCamera = NewCamera("GalaCamera", main.transform, 0);
+		var interfaceCamera = NewCamera("InterfaceCamera", main.transform, 2);
+		interfaceCamera.orthographic = true;
+
+		var gala = new GameObject("Gala");
+		gala.transform.SetParent(main.transform, false);
+		for (int i = 0; i < 6; i++) {
+			Part("Plane" + i, gala.transform);
+		}
+		gala.AddComponent<Evrerel.GalaScript>();
+
+		var sky = new GameObject("Sky");
+		sky.transform.SetParent(main.transform, false);
+		var figure = Figure<StarGraphAdvanced>();
+		figure.transform.SetParent(sky.transform, false);
+		var image = Part("Image", sky.transform);
+		image.AddComponent<ConstellationBlink>();
+		var captions = new GameObject("Captions").AddComponent<InfoCaptions>();
+		captions.transform.SetParent(sky.transform, false);
+		var viewer = new GameObject("Viewer").AddComponent<ObjectViewerControl>();
+		viewer.transform.SetParent(sky.transform, false);
+		var skyCore = sky.AddComponent<SkyCore>();
+		Wire(skyCore, "image", image);
+		Wire(skyCore, "starGraph", figure);
+		Wire(skyCore, "captions", captions);
+		skyCore.viewerControl = viewer;
+		skyCore.mainCamera = mainCamera;
+		skyCore.galaCamera = galaCamera;
+		viewer.skyCore = skyCore;
+
+		var ui = Interface();
+		ui.transform.SetParent(main.transform, false);
+		var screen = new GameObject("Screen");
+		screen.transform.SetParent(main.transform, false);
+		var menu = Labelled("menu", screen.transform);
+		Place(menu, Control.anchor.MIN_SIDE, Control.anchor.MAX_SIDE, new Vector2(16, 16));
+		var prev = Labelled("prev", screen.transform);
+		Place(prev, Control.anchor.MIN_SIDE, Control.anchor.MIN_SIDE, new Vector2(16, 16));
+		var next = Labelled("next", screen.transform);
+		Place(next, Control.anchor.MAX_SIDE, Control.anchor.MIN_SIDE, new Vector2(16, 16));
+		var sister = Labelled("sisterApp", screen.transform);
+		sister.pressedControl = Text("Pressed", sister.transform);
+		sister.DesignSize = new Vector2(300, 48);
+		// Laid out in the editor: the scene keeps the size, which the script reads before its
+		// first layout.
+		sister.size = sister.DesignSize * Control.PixelScale;
+		Place(sister, Control.anchor.CENTER, Control.anchor.MIN_SIDE, new Vector2(0, 80));
+		var title = Text("title", screen.transform);
+		title.Anchor = new[] { Control.anchor.CENTER, Control.anchor.MAX_SIDE };
+		title.BorderMin = new Vector2(0, 24);
+		var period = Text("period", screen.transform);
+		period.Anchor = new[] { Control.anchor.CENTER, Control.anchor.MAX_SIDE };
+		period.BorderMin = new Vector2(0, 64);
+		var icon = Image("zodiacIcon", screen.transform, new Vector2(20, 20), Control.Scale.NONE);
+		icon.Anchor = new[] { Control.anchor.CENTER, Control.anchor.MAX_SIDE };
+		icon.BorderMin = new Vector2(0, 100);
+
+		var interfaceScript = screen.AddComponent<InterfaceScript>();
+		Wire(interfaceScript, "interfaceCamera", interfaceCamera);
+		Wire(interfaceScript, "skyCore", skyCore);
+		Wire(interfaceScript, "starGraph", figure);
+		Wire(interfaceScript, "objectViewer", viewer);
+		Wire(interfaceScript, "panelManager", ui.GetComponent<PanelManager>());
+		Wire(interfaceScript, "alertManager", ui.GetComponent<AlertManager>());
+		Wire(interfaceScript, "adsScript", new GameObject("Ads").AddComponent<AdsScript>());
+		Wire(interfaceScript, "_mainFade", mainCamera.gameObject.AddComponent<CameraFadeScript>());
+		Wire(interfaceScript, "orientation", screen.AddComponent<Orientation>());
+		Wire(interfaceScript, "menuButton", menu);
+		Wire(interfaceScript, "prevButton", prev);
+		Wire(interfaceScript, "nextButton", next);
+		Wire(interfaceScript, "zodiacIcon", icon);
+		Wire(interfaceScript, "title", title);
+		Wire(interfaceScript, "period", period);
+		Wire(interfaceScript, "starWalk", sister);
+		main.SetActive(true);
+	}
+
+	static Camera NewCamera(string name, Transform parent, float depth) {
+		var camera = new GameObject(name).AddComponent<Camera>();
+		camera.transform.SetParent(parent, false);
+		camera.depth = depth;
+		return camera;
+	}
+
+	static void Place(Control control, Control.anchor x, Control.anchor y, Vector2 border) {
+		control.Anchor = new[] { x, y };
+		control.BorderMin = border;
+	}
+
+	static Evrerel.Interface.Sprite Image(string name, Transform parent, Vector2 size, Control.Scale scale) {
+		var go = new GameObject(name);
+		go.transform.SetParent(parent, false);
+		go.AddComponent<MeshFilter>();
+		go.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Sprite"));
+		var sprite = go.AddComponent<Evrerel.Interface.Sprite>();
+		sprite.DesignSize = size;
+		sprite.relativeScale = scale;
+		return sprite;
 	}
 
 	/// <summary>
@@ -118,9 +241,31 @@ public static class Registry {
 		var go = new GameObject(name);
 		var alert = go.AddComponent<T>();
 		alert.titleText = Text("Title", go.transform);
+		alert.titleText.BorderMin = new Vector2(0, 100);
 		alert.messageText = Text("Text", go.transform);
+		alert.messageText.BorderMin = new Vector2(0, 50);
 		alert.okButton = Labelled("Ok", go.transform);
+		alert.okButton.BorderMin = new Vector2(-90, -80);
 		alert.cancelButton = Labelled("Cancel", go.transform);
+		alert.cancelButton.BorderMin = new Vector2(90, -80);
+		return go;
+	}
+
+	/// <summary>
+	/// The menu: its title over the rows in a content control, and the inactive row it copies.
+	/// </summary>
+	static GameObject MenuView() {
+		var go = new GameObject("MenuView");
+		var menu = go.AddComponent<NewMenuView>();
+		var content = new GameObject("Content");
+		content.transform.SetParent(go.transform, false);
+		menu.content = content.AddComponent<Control>();
+		menu.titleText = Text("Title", content.transform);
+		menu.titleText.Anchor = new[] { Control.anchor.CENTER, Control.anchor.MAX_SIDE };
+		menu.titleText.BorderMin = new Vector2(0, 16);
+		menu.rowTemplate = Labelled("Row", go.transform);
+		menu.rowTemplate.DesignSize.x = 480;
+		menu.rowTemplate.SetActive(false);
 		return go;
 	}
 

@@ -15,6 +15,17 @@ public static class Utils {
 	}
 
 	/// <summary>
+	/// The text of a file; null when it cannot be read.
+	/// </summary>
+	public static string ReadAllText(string path) {
+		try {
+			return File.ReadAllText(path);
+		} catch (Exception) {
+			return null;
+		}
+	}
+
+	/// <summary>
 	/// The text of a file under StreamingAssets, by its full path.
 	/// </summary>
 	public static string LoadTextFromStreamingAssets(string fullPath) {

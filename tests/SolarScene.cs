@@ -29,6 +29,8 @@ class SolarScene : IViewer {
     InfoState.skyObject = InfoState.prevSkyObject = null;
     InfoState.isInfoMode = false;
     InfoState.FlyProgress = 0;
+    InfoState.infoFade = 1;
+    InfoState.IsAnimating = false;
     Sun = new BaseSolarObject("Sun", 109, new SolarOrbit(PrimaryPlanets.sun, null, SolarOrbit.OrbitType.Regular));
     Earth = new BaseSolarObject("Earth", 1, new SolarOrbit(PrimaryPlanets.earth, Sun, SolarOrbit.OrbitType.Regular));
     Moon = new BaseSolarObject("Moon", 0.2727, new SolarOrbit(PrimaryPlanets.moon, Earth, SolarOrbit.OrbitType.Regular));

@@ -17,6 +17,13 @@ namespace Evrerel {
 
 		public T Current { get; private set; }
 
+		/// <summary>
+		/// The share of the duration still to run, from 1 at the start to 0 at the end.
+		/// </summary>
+		public float PartLeft {
+			get { return Processing && duration > 0 ? 1 - time / duration : 0; }
+		}
+
 		public void StartAnimation(T to, T from, Curve curve, float duration) {
 			this.from = from;
 			target = to;
@@ -33,6 +40,7 @@ namespace Evrerel {
 				if (time >= duration) {
 					Current = target;
 					Processing = false;
+					// After Processing is cleared, so that OnFinish may start the next animation.
 					if (OnFinish != null) {
 						OnFinish();
 					}

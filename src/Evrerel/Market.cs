@@ -13,5 +13,17 @@ namespace Evrerel {
 			}
 			Application.OpenURL(url);
 		}
+
+		/// <summary>
+		/// Whether the device has the app: the package manager knows a launch intent for it.
+		/// </summary>
+		public static bool IsAppInstalled(string bundleId) {
+			using (var player = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
+			using (var activity = player.GetStatic<AndroidJavaObject>("currentActivity"))
+			using (var manager = activity.Call<AndroidJavaObject>("getPackageManager"))
+			using (var intent = manager.Call<AndroidJavaObject>("getLaunchIntentForPackage", bundleId)) {
+				return intent != null;
+			}
+		}
 	}
 }

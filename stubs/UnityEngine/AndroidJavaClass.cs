@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.AndroidJavaClass: a Java class of the device stand-in, answering its static methods.
+// Stand-in for UnityEngine.AndroidJavaClass: a Java class of the device stand-in, answering its static methods and fields.
 namespace UnityEngine {
 
   public class AndroidJavaClass : AndroidJavaObject {
@@ -7,6 +7,11 @@ namespace UnityEngine {
 
     public T CallStatic<T>(string methodName, params object[] args) {
       return (T)Answer(methodName, args);
+    }
+
+    // A static field is answered as a method without arguments.
+    public T GetStatic<T>(string fieldName) {
+      return (T)Answer(fieldName, new object[0]);
     }
   }
 

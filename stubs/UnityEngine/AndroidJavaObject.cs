@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.AndroidJavaObject: a plain device that answers the Java classes the code
-// names, with settable answers; any other class or method fails as a missing one does on a device.
+// names (permission fragment, 24-hour format, installed packages), with settable answers; any other
+// class or method fails as a missing one does on a device.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -17,7 +18,10 @@ namespace UnityEngine {
       { PermissionFragment + ".getInstance", args => new AndroidJavaObject(PermissionFragment) },
       { PermissionFragment + ".SetPermissionCallback", args => permissionCallback = new[] { (string)args[0], (string)args[1] } },
       { PermissionFragment + ".hasPermissions", args => args.All(p => granted.Contains((string)p)) },
-      { PermissionFragment + ".requestPermissions", args => RequestPermissions((string[])args[0], (int)args[1]) }
+      { PermissionFragment + ".requestPermissions", args => RequestPermissions((string[])args[0], (int)args[1]) },
+      { "com.unity3d.player.UnityPlayer.currentActivity", args => new AndroidJavaObject("android.app.Activity") },
+      { "android.app.Activity.getPackageManager", args => new AndroidJavaObject("android.content.pm.PackageManager") },
+      { "android.content.pm.PackageManager.getLaunchIntentForPackage", args => installed.Contains((string)args[0]) ? new AndroidJavaObject("android.content.Intent") : null }
     };
 
     /// <summary>
@@ -26,6 +30,11 @@ namespace UnityEngine {
     /// </summary>
     public static readonly HashSet<string> granted = new HashSet<string>();
     public static int permissionAnswer;
+
+    /// <summary>
+    /// Not Unity's: the packages (bundle ids) of the apps installed on the device.
+    /// </summary>
+    public static readonly HashSet<string> installed = new HashSet<string>();
 
     // The object and method the permission fragment answers to.
     static string[] permissionCallback;

@@ -34,6 +34,27 @@ namespace UnityEngine {
       Console.WriteLine("[device] " + action);
     }
 
+    public static int targetFrameRate { get; set; } = -1;
+    public static ThreadPriority backgroundLoadingPriority { get; set; } = ThreadPriority.BelowNormal;
+
+    static readonly System.Collections.Generic.Dictionary<string, Action> scenes = new System.Collections.Generic.Dictionary<string, Action>();
+
+    /// <summary>
+    /// Not Unity's: the host registers how a scene is built.
+    /// </summary>
+    public static void RegisterScene(string name, Action build) {
+      scenes[name] = build;
+    }
+
+    /// <summary>
+    /// Builds the registered scene beside the open ones.
+    /// </summary>
+    public static AsyncOperation LoadLevelAdditiveAsync(string name) {
+      Record("load scene " + name);
+      scenes[name]();
+      return new AsyncOperation(true);
+    }
+
     public static void OpenURL(string url) {
       Record("open " + url);
     }

@@ -140,6 +140,27 @@ namespace UnityEngine {
       }
     }
 
+    /// <summary>
+    /// Every active component of that type in the scene.
+    /// </summary>
+    public static T[] FindObjectsOfType<T>() where T : Object {
+      var found = new System.Collections.Generic.List<T>();
+      lock (PlayerLoop.sync) {
+        foreach (var go in PlayerLoop.objects) {
+          if (go.destroyed || !go.activeInHierarchy) {
+            continue;
+          }
+          foreach (var c in go.components) {
+            var one = c as T;
+            if (one != null && !c.destroyed) {
+              found.Add(one);
+            }
+          }
+        }
+      }
+      return found.ToArray();
+    }
+
     public static void DontDestroyOnLoad(Object target) {
     }
 

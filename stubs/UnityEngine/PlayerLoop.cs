@@ -61,6 +61,19 @@ namespace UnityEngine {
     /// invokes and pending destroys, and sets the clock, the random seed and the shader
     /// globals back to their start.
     /// </summary>
+    /// <summary>
+    /// Sends a message with its value to every running script, as Unity sends OnApplicationPause.
+    /// </summary>
+    public static void Broadcast(string message, object value) {
+      lock (sync) {
+        foreach (var script in behaviours.ToArray()) {
+          if (Runs(script)) {
+            MonoBehaviour.Receive(script, message, value, true);
+          }
+        }
+      }
+    }
+
     public static void Reset() {
       lock (sync) {
         suspend = 0;

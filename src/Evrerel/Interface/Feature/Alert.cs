@@ -42,6 +42,19 @@ namespace Evrerel.Interface.Feature {
 			}
 		}
 
+		/// <summary>
+		/// Lays its controls out on the screen, each by its anchor.
+		/// </summary>
+		protected override void Update() {
+			base.Update();
+			foreach (UnityEngine.Transform child in transform) {
+				var control = child.GetComponent<Control>();
+				if (control != null && child.gameObject.activeSelf) {
+					control.Layout(null);
+				}
+			}
+		}
+
 		static SpriteText Label(Button button) {
 			return button.normalControl as SpriteText;
 		}
