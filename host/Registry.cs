@@ -94,14 +94,7 @@ public static class Registry {
 			return go;
 		});
 		Resources.RegisterPrefab("Prefabs/Interface/Menu/MenuView", MenuView);
-		Resources.RegisterPrefab("Prefabs/Captions/CaptionText", () => {
-			var go = new GameObject("CaptionText");
-			var caption = go.AddComponent<Caption>();
-			caption.font = new Font("Default");
-			caption.characterSize = 12;
-			go.GetComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("GUI/Text Shader"));
-			return go;
-		});
+		Resources.RegisterPrefab("Prefabs/Captions/CaptionText", () => Text<Caption>("CaptionText", null, 12).gameObject);
 	}
 
 	/// <summary>
@@ -161,14 +154,11 @@ public static class Registry {
 		sister.size = sister.DesignSize * Control.PixelScale;
 		Place(sister, Control.anchor.CENTER, Control.anchor.MIN_SIDE, new Vector2(0, 80));
 		var title = Text("title", screen.transform);
-		title.Anchor = new[] { Control.anchor.CENTER, Control.anchor.MAX_SIDE };
-		title.BorderMin = new Vector2(0, 24);
+		Place(title, Control.anchor.CENTER, Control.anchor.MAX_SIDE, new Vector2(0, 24));
 		var period = Text("period", screen.transform);
-		period.Anchor = new[] { Control.anchor.CENTER, Control.anchor.MAX_SIDE };
-		period.BorderMin = new Vector2(0, 64);
+		Place(period, Control.anchor.CENTER, Control.anchor.MAX_SIDE, new Vector2(0, 64));
 		var icon = Image("zodiacIcon", screen.transform, new Vector2(20, 20), Control.Scale.NONE);
-		icon.Anchor = new[] { Control.anchor.CENTER, Control.anchor.MAX_SIDE };
-		icon.BorderMin = new Vector2(0, 100);
+		Place(icon, Control.anchor.CENTER, Control.anchor.MAX_SIDE, new Vector2(0, 100));
 
 		var interfaceScript = screen.AddComponent<InterfaceScript>();
 		Wire(interfaceScript, "interfaceCamera", interfaceCamera);
@@ -261,8 +251,7 @@ public static class Registry {
 		content.transform.SetParent(go.transform, false);
 		menu.content = content.AddComponent<Control>();
 		menu.titleText = Text("Title", content.transform);
-		menu.titleText.Anchor = new[] { Control.anchor.CENTER, Control.anchor.MAX_SIDE };
-		menu.titleText.BorderMin = new Vector2(0, 16);
+		Place(menu.titleText, Control.anchor.CENTER, Control.anchor.MAX_SIDE, new Vector2(0, 16));
 		menu.rowTemplate = Labelled("Row", go.transform);
 		menu.rowTemplate.DesignSize.x = 480;
 		menu.rowTemplate.SetActive(false);
@@ -270,11 +259,15 @@ public static class Registry {
 	}
 
 	static SpriteText Text(string name, Transform parent) {
+		return Text<SpriteText>(name, parent, 16);
+	}
+
+	static T Text<T>(string name, Transform parent, float characterSize) where T : SpriteText {
 		var go = new GameObject(name);
 		go.transform.SetParent(parent, false);
-		var text = go.AddComponent<SpriteText>();
+		var text = go.AddComponent<T>();
 		text.font = new Font("Default");
-		text.characterSize = 16;
+		text.characterSize = characterSize;
 		go.GetComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("GUI/Text Shader"));
 		return text;
 	}

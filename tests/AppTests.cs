@@ -109,7 +109,7 @@ public class AppTests {
     Program.Tap("menu");
     var menu = UnityEngine.Object.FindObjectOfType<NewMenuView>();
     Assert.True(menu.IsOpened);
-    Assert.Contains("Send feedback", menu.VisibleRowTitles);
+    Assert.Contains("Send feedback", menu.GetComponentsInChildren<Button>().Select(row => ((SpriteText)row.normalControl).Text));
     Program.Tap("About");
     Program.Tap("Website");
     Assert.Contains("open https://www.example.com/", Application.actions);

@@ -47,23 +47,7 @@ namespace UnityEngine {
     }
 
     public static Camera[] allCameras {
-      get {
-        var found = new List<Camera>();
-        lock (PlayerLoop.sync) {
-          foreach (var go in PlayerLoop.objects) {
-            if (go.destroyed || !go.activeInHierarchy) {
-              continue;
-            }
-            foreach (var c in go.components) {
-              var camera = c as Camera;
-              if (camera != null && !camera.destroyed && camera.enabled) {
-                found.Add(camera);
-              }
-            }
-          }
-        }
-        return found.ToArray();
-      }
+      get { return System.Array.FindAll(FindObjectsOfType<Camera>(), camera => camera.enabled); }
     }
 
     /// <summary>
@@ -180,7 +164,7 @@ namespace UnityEngine {
     /// <summary>
     /// Not Unity's: every camera render in order, for reading back.
     /// </summary>
-    public static readonly System.Collections.Generic.List<Camera> renders = new System.Collections.Generic.List<Camera>();
+    public static readonly List<Camera> renders = new List<Camera>();
 
     public void SetTargetBuffers(RenderBuffer colorBuffer, RenderBuffer depthBuffer) {
       targetTexture = colorBuffer.texture;

@@ -119,32 +119,19 @@ namespace UnityEngine {
       }
     }
 
-    // The stand-in has one scene, so nothing is unloaded.
     /// <summary>
     /// The first active component of that type in the scene, or null.
     /// </summary>
     public static T FindObjectOfType<T>() where T : Object {
-      lock (PlayerLoop.sync) {
-        foreach (var go in PlayerLoop.objects) {
-          if (go.destroyed || !go.activeInHierarchy) {
-            continue;
-          }
-          foreach (var c in go.components) {
-            var found = c as T;
-            if (found != null && !c.destroyed) {
-              return found;
-            }
-          }
-        }
-        return null;
-      }
+      var found = FindObjectsOfType<T>();
+      return found.Length > 0 ? found[0] : null;
     }
 
     /// <summary>
     /// Every active component of that type in the scene.
     /// </summary>
     public static T[] FindObjectsOfType<T>() where T : Object {
-      var found = new System.Collections.Generic.List<T>();
+      var found = new List<T>();
       lock (PlayerLoop.sync) {
         foreach (var go in PlayerLoop.objects) {
           if (go.destroyed || !go.activeInHierarchy) {
@@ -161,6 +148,7 @@ namespace UnityEngine {
       return found.ToArray();
     }
 
+    // The stand-in has one scene, so nothing is unloaded.
     public static void DontDestroyOnLoad(Object target) {
     }
 

@@ -57,11 +57,6 @@ namespace UnityEngine {
     }
 
     /// <summary>
-    /// Destroys every object of the scene (OnDisable and OnDestroy run), drops coroutines,
-    /// invokes and pending destroys, and sets the clock, the random seed and the shader
-    /// globals back to their start.
-    /// </summary>
-    /// <summary>
     /// Sends a message with its value to every running script, as Unity sends OnApplicationPause.
     /// </summary>
     public static void Broadcast(string message, object value) {
@@ -74,6 +69,11 @@ namespace UnityEngine {
       }
     }
 
+    /// <summary>
+    /// Destroys every object of the scene (OnDisable and OnDestroy run), drops coroutines,
+    /// invokes and pending destroys, and sets the clock, the random seed and the shader
+    /// globals back to their start.
+    /// </summary>
     public static void Reset() {
       lock (sync) {
         suspend = 0;

@@ -100,11 +100,20 @@ namespace Evrerel.Interface
 
         void LayoutChildren()
         {
+            LayoutChildren(transform, this);
+        }
+
+        /// <summary>
+        /// Lays out the active controls right under the transform inside the parent, or inside
+        /// the screen when the parent is null.
+        /// </summary>
+        public static void LayoutChildren(Transform transform, Control parent)
+        {
             foreach (Transform child in transform)
             {
                 Control control = child.GetComponent<Control>();
                 if (control != null && child.gameObject.activeSelf)
-                    control.Layout(this);
+                    control.Layout(parent);
             }
         }
 

@@ -47,12 +47,7 @@ namespace Evrerel.Interface.Feature {
 		/// </summary>
 		protected override void Update() {
 			base.Update();
-			foreach (UnityEngine.Transform child in transform) {
-				var control = child.GetComponent<Control>();
-				if (control != null && child.gameObject.activeSelf) {
-					control.Layout(null);
-				}
-			}
+			Control.LayoutChildren(transform, null);
 		}
 
 		static SpriteText Label(Button button) {

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using System.Text.Json;
 using UnityEngine;
 
@@ -22,17 +21,6 @@ namespace Evrerel.Interface.Menu {
 		readonly List<string> opened = new List<string>();
 		readonly List<Button> rows = new List<Button>();
 		int scrollRow;
-
-		/// <summary>
-		/// The rows on screen, from the top; each is named after its id.
-		/// </summary>
-		public IEnumerable<Button> VisibleRows {
-			get { return rows.Where(row => row.gameObject.activeSelf); }
-		}
-
-		public IEnumerable<string> VisibleRowTitles {
-			get { return VisibleRows.Select(row => ((SpriteText)row.normalControl).Text); }
-		}
 
 		public void Init(IMenuController controller, MenuBuilder builder, string menuJsonPath) {
 			this.controller = controller;
@@ -92,6 +80,7 @@ namespace Evrerel.Interface.Menu {
 				}
 				var title = Localization.Localize(r.GetProperty("title").GetString(), "menu");
 				var row = builder.CreateRow(rowTemplate, content, id, title, controller.DefaultItemHeight);
+				row.Anchor = new Control.anchor[] { Control.anchor.CENTER, Control.anchor.MAX_SIDE };
 				var action = r.GetProperty("action").GetString();
 				var parameter = Parameter(r);
 				row.OnButtonClick = _ => {
@@ -121,7 +110,6 @@ namespace Evrerel.Interface.Menu {
 			float screen = Screen.height / Control.PixelScale;
 			for (int i = 0; i < rows.Count; i++) {
 				float top = height * (1 + i - scrollRow);
-				rows[i].Anchor = new Control.anchor[] { Control.anchor.CENTER, Control.anchor.MAX_SIDE };
 				rows[i].BorderMin = new Vector2(0, top);
 				rows[i].SetActive(i >= scrollRow && top + height <= screen);
 			}
