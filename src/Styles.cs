@@ -31,8 +31,7 @@ public class Styles {
 			var key = line.Substring(0, at).Trim();
 			var value = line.Substring(at + 1).Trim();
 			if (value.StartsWith("#")) {
-				var rgba = uint.Parse(value.Substring(1), NumberStyles.HexNumber);
-				colors[key] = new Color((rgba >> 24) / 255f, (rgba >> 16 & 255) / 255f, (rgba >> 8 & 255) / 255f, (rgba & 255) / 255f);
+				colors[key] = Evrerel.Interface.SpriteText.ParseColor(value.Substring(1));
 			} else {
 				fontSizes[key] = int.Parse(value, CultureInfo.InvariantCulture);
 			}

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Evrerel;
@@ -176,7 +177,7 @@ public class AppTests {
     // A copy that is not JSON takes the logged path.
     File.WriteAllText(config, "not json");
     File.SetLastWriteTimeUtc(config, DateTime.UtcNow.AddDays(1));
-    var logs = new System.Collections.Generic.List<string>();
+    var logs = new List<string>();
     Debug.hook = (type, message) => logs.Add(message);
     ResumeAndWaitFor(() => logs.Any(l => l.StartsWith("load bad config")));
     Debug.hook = null;
@@ -205,7 +206,7 @@ public class AppTests {
     Assert.Equal("One sign of the zodiac at a time: tap next to step through them.", Text("Text"));
     Program.Tap("Ok");
     Assert.False(Singleton<AlertManager>.Instance.IsAnyOpened);
-    var logs = new System.Collections.Generic.List<string>();
+    var logs = new List<string>();
     Debug.hook = (type, message) => logs.Add(message);
     AndroidJavaObject.UnitySendMessage("NotificationScript", "OnPushReceived", "hello");
     Debug.hook = null;

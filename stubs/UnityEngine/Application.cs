@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.Application: always playing, on Android; the data folders beside the program.
 using System;
+using System.Collections.Generic;
 using System.IO;
 
 namespace UnityEngine {
@@ -22,7 +23,7 @@ namespace UnityEngine {
     /// Not Unity's: every outside action the device was asked for (a URL opened, the app quit),
     /// recorded and printed.
     /// </summary>
-    public static readonly System.Collections.Generic.List<string> actions = new System.Collections.Generic.List<string>();
+    public static readonly List<string> actions = new List<string>();
 
     /// <summary>
     /// Not Unity's: records and prints an outside action.
@@ -37,7 +38,7 @@ namespace UnityEngine {
     public static int targetFrameRate { get; set; } = -1;
     public static ThreadPriority backgroundLoadingPriority { get; set; } = ThreadPriority.BelowNormal;
 
-    static readonly System.Collections.Generic.Dictionary<string, Action> scenes = new System.Collections.Generic.Dictionary<string, Action>();
+    static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
 
     /// <summary>
     /// Not Unity's: the host registers how a scene is built.

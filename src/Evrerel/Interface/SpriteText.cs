@@ -107,7 +107,10 @@ namespace Evrerel.Interface
             return result;
         }
 
-        static Color ParseColor(string hex)
+        /// <summary>
+        /// The colour of "RRGGBB" or "RRGGBBAA" in hex.
+        /// </summary>
+        internal static Color ParseColor(string hex)
         {
             uint v = uint.Parse(hex, NumberStyles.HexNumber);
             if (hex.Length == 6)
