@@ -7,9 +7,6 @@ namespace UnityEngine {
     }
 
     public bool isDone { get; internal set; }
-    public float progress { get { return isDone ? 1 : 0; } }
-    public int priority { get; set; }
-    public bool allowSceneActivation { get; set; } = true;
   }
 
 }

@@ -16,16 +16,10 @@ namespace UnityEngine {
     public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
     public Color backgroundColor { get; set; } = new Color(0.192f, 0.302f, 0.475f, 0);
     public RenderTexture targetTexture { get; set; }
-    public int cullingMask { get; set; } = -1;
     public Rect rect { get; set; } = new Rect(0, 0, 1, 1);
     float m_Aspect = -1;
     bool m_CustomProjection;
     Matrix4x4 m_Projection;
-
-    /// <summary>
-    /// Not Unity's: how many times Render or RenderWithShader was called.
-    /// </summary>
-    public int renderCount { get; private set; }
 
     /// <summary>
     /// The camera rendering now; null outside Render.
@@ -111,31 +105,6 @@ namespace UnityEngine {
     }
 
     /// <summary>
-    /// The world point at screen pixel (x, y) and distance z in front of the camera.
-    /// </summary>
-    public Vector3 ScreenToWorldPoint(Vector3 position) {
-      var r = pixelRect;
-      var nx = (position.x - r.x) / r.width * 2 - 1;
-      var ny = (position.y - r.y) / r.height * 2 - 1;
-      var p = projectionMatrix;
-      var vz = -position.z;
-      var w = p.m32 * vz + p.m33;
-      // Solve the first two rows of the projection for the view x and y.
-      var bx = nx * w - p.m02 * vz - p.m03;
-      var by = ny * w - p.m12 * vz - p.m13;
-      var det = p.m00 * p.m11 - p.m01 * p.m10;
-      var vx = det == 0 ? 0 : (bx * p.m11 - by * p.m01) / det;
-      var vy = det == 0 ? 0 : (p.m00 * by - p.m10 * bx) / det;
-      return worldToCameraMatrix.inverse.MultiplyPoint3x4(new Vector3(vx, vy, vz));
-    }
-
-    public Ray ScreenPointToRay(Vector3 position) {
-      var near = ScreenToWorldPoint(new Vector3(position.x, position.y, nearClipPlane));
-      var far = ScreenToWorldPoint(new Vector3(position.x, position.y, farClipPlane));
-      return new Ray(near, far - near);
-    }
-
-    /// <summary>
     /// Draws nothing; counts the render and, as Unity does after a camera renders, sends
     /// OnRenderObject to the scripts with this camera as the current one.
     /// </summary>
@@ -157,7 +126,6 @@ namespace UnityEngine {
     }
 
     public void RenderWithShader(Shader shader, string replacementTag) {
-      renderCount++;
       renders.Add(this);
     }
 
@@ -183,7 +151,6 @@ namespace UnityEngine {
       clearFlags = other.clearFlags;
       backgroundColor = other.backgroundColor;
       targetTexture = other.targetTexture;
-      cullingMask = other.cullingMask;
       rect = other.rect;
       m_Aspect = other.m_Aspect;
       m_CustomProjection = other.m_CustomProjection;

@@ -7,7 +7,6 @@ namespace UnityEngine {
 
   public sealed class Coroutine : YieldInstruction {
     internal readonly MonoBehaviour owner;
-    internal readonly IEnumerator routine;
     readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
     object wait;
     float resumeAt;
@@ -17,7 +16,6 @@ namespace UnityEngine {
 
     internal Coroutine(MonoBehaviour owner, IEnumerator routine) {
       this.owner = owner;
-      this.routine = routine;
       stack.Push(routine);
     }
 

@@ -10,7 +10,6 @@ namespace UnityEngine {
     Dictionary<string, Matrix4x4> matrices = new Dictionary<string, Matrix4x4>();
     Dictionary<string, Texture> textures = new Dictionary<string, Texture>();
     Dictionary<string, Vector2> offsets = new Dictionary<string, Vector2>();
-    int queue = -1;
 
     public Material(Shader shader) {
       this.shader = shader;
@@ -28,7 +27,6 @@ namespace UnityEngine {
       matrices = new Dictionary<string, Matrix4x4>(source.matrices);
       textures = new Dictionary<string, Texture>(source.textures);
       offsets = new Dictionary<string, Vector2>(source.offsets);
-      queue = source.queue;
     }
 
     public Shader shader { get; set; }
@@ -48,12 +46,6 @@ namespace UnityEngine {
       set { SetTextureOffset("_MainTex", value); }
     }
 
-    // The shader's queue is unknown: geometry (2000) unless set.
-    public int renderQueue {
-      get { return queue < 0 ? 2000 : queue; }
-      set { queue = value; }
-    }
-
     public void SetFloat(string name, float value) { floats[name] = value; }
     public void SetColor(string name, Color value) { vectors[name] = value; }
     public void SetVector(string name, Vector4 value) { vectors[name] = value; }
@@ -71,11 +63,6 @@ namespace UnityEngine {
     static T Get<T>(Dictionary<string, T> values, string name) {
       T value;
       return values.TryGetValue(name, out value) ? value : default(T);
-    }
-
-    // The shader's property list is unknown: a property counts once it has been set.
-    public bool HasProperty(string name) {
-      return floats.ContainsKey(name) || vectors.ContainsKey(name) || matrices.ContainsKey(name) || textures.ContainsKey(name);
     }
 
     // Draws nothing; every pass counts as ready.

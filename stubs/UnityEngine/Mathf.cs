@@ -7,7 +7,6 @@ namespace UnityEngine {
     public const float PI = (float)Math.PI;
     public const float Deg2Rad = PI / 180;
     public const float Rad2Deg = 180 / PI;
-    public static readonly float Epsilon = float.Epsilon;
 
     public static float Min(float a, float b) { return a < b ? a : b; }
     public static int Min(int a, int b) { return a < b ? a : b; }
@@ -45,10 +44,6 @@ namespace UnityEngine {
       t = Clamp01(t);
       t = -2 * t * t * t + 3 * t * t;
       return to * t + from * (1 - t);
-    }
-
-    public static bool Approximately(float a, float b) {
-      return Math.Abs(b - a) < Math.Max(1e-6f * Math.Max(Math.Abs(a), Math.Abs(b)), Epsilon * 8);
     }
   }
 

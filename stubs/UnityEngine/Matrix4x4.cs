@@ -135,39 +135,11 @@ namespace UnityEngine {
         m.m30 * v.x + m.m31 * v.y + m.m32 * v.z + m.m33 * v.w);
     }
 
-    /// <summary>
-    /// A point through the full matrix, divided by the resulting w.
-    /// </summary>
-    public Vector3 MultiplyPoint(Vector3 p) {
-      var v = this * new Vector4(p.x, p.y, p.z, 1);
-      var w = v.w == 0 ? 1 : 1 / v.w;
-      return new Vector3(v.x * w, v.y * w, v.z * w);
-    }
-
     public Vector3 MultiplyPoint3x4(Vector3 p) {
       return new Vector3(
         m00 * p.x + m01 * p.y + m02 * p.z + m03,
         m10 * p.x + m11 * p.y + m12 * p.z + m13,
         m20 * p.x + m21 * p.y + m22 * p.z + m23);
-    }
-
-    public Vector3 MultiplyVector(Vector3 v) {
-      return new Vector3(
-        m00 * v.x + m01 * v.y + m02 * v.z,
-        m10 * v.x + m11 * v.y + m12 * v.z,
-        m20 * v.x + m21 * v.y + m22 * v.z);
-    }
-
-    public Matrix4x4 transpose {
-      get {
-        var m = new Matrix4x4();
-        for (int r = 0; r < 4; r++) {
-          for (int c = 0; c < 4; c++) {
-            m[r, c] = this[c, r];
-          }
-        }
-        return m;
-      }
     }
 
     /// <summary>

@@ -104,10 +104,6 @@ namespace UnityEngine {
       }
     }
 
-    public int[] GetIndices(int submesh) {
-      return submesh == 0 ? (int[])m_Triangles.Clone() : new int[0];
-    }
-
     public Bounds bounds {
       get { return m_Bounds; }
       set { m_Bounds = value; }

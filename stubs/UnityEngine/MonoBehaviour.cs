@@ -8,7 +8,7 @@ namespace UnityEngine {
 
   /// <summary>
   /// The loop calls a script's messages (Awake, OnEnable, Start, Update, LateUpdate, OnDisable,
-  /// OnDestroy) by name, private ones too; coroutines and Invoke run on the loop's own time.
+  /// OnDestroy) by name, private ones too; coroutines run on the loop's own time.
   /// </summary>
   public class MonoBehaviour : Behaviour {
     [NonSerialized] internal bool awoken, enableSent, started;
@@ -36,49 +36,6 @@ namespace UnityEngine {
       }
     }
 
-    public void StopCoroutine(IEnumerator routine) {
-      lock (PlayerLoop.sync) {
-        foreach (var c in PlayerLoop.coroutines) {
-          if (c.owner == this && c.routine == routine) {
-            c.done = true;
-          }
-        }
-      }
-    }
-
-    public void StopCoroutine(Coroutine routine) {
-      if (routine != null && routine.owner == this) {
-        routine.done = true;
-      }
-    }
-
-    public void StopAllCoroutines() {
-      lock (PlayerLoop.sync) {
-        PlayerLoop.StopCoroutines(this);
-      }
-    }
-
-    /// <summary>
-    /// Calls the method of that name after time seconds of the loop's (scaled) time.
-    /// </summary>
-    public void Invoke(string methodName, float time) {
-      lock (PlayerLoop.sync) {
-        PlayerLoop.invokes.Add(Tuple.Create(this, methodName, Time.time + time));
-      }
-    }
-
-    public void CancelInvoke() {
-      lock (PlayerLoop.sync) {
-        PlayerLoop.invokes.RemoveAll(i => i.Item1 == this);
-      }
-    }
-
-    public void CancelInvoke(string methodName) {
-      lock (PlayerLoop.sync) {
-        PlayerLoop.invokes.RemoveAll(i => i.Item1 == this && i.Item2 == methodName);
-      }
-    }
-
     /// <summary>
     /// The parameterless method of that name on the script's class, the most derived
     /// declaration first, public or not; null when the class has none.
@@ -102,10 +59,6 @@ namespace UnityEngine {
     internal static object Send(MonoBehaviour script, string message) {
       var method = Message(script.GetType(), message);
       return method == null ? null : Call(script, method, null);
-    }
-
-    internal static bool Has(MonoBehaviour script, string message) {
-      return Message(script.GetType(), message) != null;
     }
 
     /// <summary>

@@ -14,7 +14,6 @@ namespace UnityEngine {
     internal static readonly List<GameObject> objects = new List<GameObject>();
     internal static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
     internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
-    internal static readonly List<Tuple<MonoBehaviour, string, float>> invokes = new List<Tuple<MonoBehaviour, string, float>>();
     static readonly List<Tuple<Object, float>> doomed = new List<Tuple<Object, float>>();
     // While above zero, Awake and OnEnable wait: a prefab copy is being built.
     static int suspend;
@@ -26,7 +25,7 @@ namespace UnityEngine {
 
     /// <summary>
     /// One frame: the clock moves a step; Start for scripts that have not started; Update;
-    /// coroutines and Invoke; LateUpdate; the destroys of the frame; coroutines waiting for the
+    /// coroutines; LateUpdate; the destroys of the frame; coroutines waiting for the
     /// end of the frame.
     /// </summary>
     public static void Frame() {
@@ -39,7 +38,6 @@ namespace UnityEngine {
           }
         }
         RunCoroutines(false);
-        RunInvokes();
         foreach (var script in behaviours.ToArray()) {
           if (Runs(script)) {
             MonoBehaviour.Send(script, "LateUpdate");
@@ -70,8 +68,8 @@ namespace UnityEngine {
     }
 
     /// <summary>
-    /// Destroys every object of the scene (OnDisable and OnDestroy run), drops coroutines,
-    /// invokes and pending destroys, and sets the clock, the random seed and the shader
+    /// Destroys every object of the scene (OnDisable and OnDestroy run), drops coroutines
+    /// and pending destroys, and sets the clock, the random seed and the shader
     /// globals back to their start.
     /// </summary>
     public static void Reset() {
@@ -90,7 +88,6 @@ namespace UnityEngine {
         objects.Clear();
         behaviours.Clear();
         coroutines.Clear();
-        invokes.Clear();
         doomed.Clear();
         tick = 0;
         Time.Reset();
@@ -134,19 +131,6 @@ namespace UnityEngine {
         }
       }
       coroutines.RemoveAll(c => c.done);
-    }
-
-    static void RunInvokes() {
-      foreach (var call in invokes.ToArray()) {
-        if (call.Item3 > Time.time || !invokes.Remove(call) || call.Item1.destroyed) {
-          continue;
-        }
-        if (MonoBehaviour.Has(call.Item1, call.Item2)) {
-          MonoBehaviour.Send(call.Item1, call.Item2);
-        } else {
-          Debug.LogError("Trying to Invoke method: " + call.Item1.GetType().Name + "." + call.Item2 + " couldn't be called.");
-        }
-      }
     }
 
     internal static void Schedule(Object target, float delay) {
@@ -364,7 +348,6 @@ namespace UnityEngine {
       if (script != null) {
         behaviours.Remove(script);
         StopCoroutines(script);
-        invokes.RemoveAll(i => ReferenceEquals(i.Item1, script));
       }
     }
   }

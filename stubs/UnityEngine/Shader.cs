@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Shader: a shader is its name; globals and keywords are stored.
+// Stand-in for UnityEngine.Shader: a shader is its name; globals are stored.
 using System;
 using System.Collections.Generic;
 
@@ -7,12 +7,9 @@ namespace UnityEngine {
   public sealed class Shader : Object {
     static readonly object sync = new object();
     static readonly Dictionary<string, Shader> shaders = new Dictionary<string, Shader>();
-    static readonly Dictionary<string, int> ids = new Dictionary<string, int>();
-    static readonly Dictionary<string, float> floats = new Dictionary<string, float>();
     static readonly Dictionary<string, Vector4> vectors = new Dictionary<string, Vector4>();
     static readonly Dictionary<string, Matrix4x4> matrices = new Dictionary<string, Matrix4x4>();
     static readonly Dictionary<string, Texture> textures = new Dictionary<string, Texture>();
-    static readonly HashSet<string> keywords = new HashSet<string>();
 
     Shader(string name) {
       this.name = name;
@@ -32,45 +29,20 @@ namespace UnityEngine {
       }
     }
 
-    public static int PropertyToID(string name) {
-      lock (sync) {
-        int id;
-        if (!ids.TryGetValue(name, out id)) {
-          id = ids.Count + 1;
-          ids[name] = id;
-        }
-        return id;
-      }
-    }
-
-    public static void SetGlobalFloat(string name, float value) { Set(floats, name, value); }
     public static void SetGlobalColor(string name, Color value) { Set(vectors, name, value); }
     public static void SetGlobalVector(string name, Vector4 value) { Set(vectors, name, value); }
     public static void SetGlobalMatrix(string name, Matrix4x4 value) { Set(matrices, name, value); }
     public static void SetGlobalTexture(string name, Texture value) { Set(textures, name, value); }
 
-    public static float GetGlobalFloat(string name) { return Get(floats, name); }
     public static Color GetGlobalColor(string name) { return Get(vectors, name); }
     public static Vector4 GetGlobalVector(string name) { return Get(vectors, name); }
     public static Matrix4x4 GetGlobalMatrix(string name) { return Get(matrices, name); }
-    public static Texture GetGlobalTexture(string name) { return Get(textures, name); }
 
+    // Nothing is drawn, so a keyword changes nothing.
     public static void EnableKeyword(string keyword) {
-      lock (sync) {
-        keywords.Add(keyword);
-      }
     }
 
     public static void DisableKeyword(string keyword) {
-      lock (sync) {
-        keywords.Remove(keyword);
-      }
-    }
-
-    public static bool IsKeywordEnabled(string keyword) {
-      lock (sync) {
-        return keywords.Contains(keyword);
-      }
     }
 
     static void Set<T>(Dictionary<string, T> values, string name, T value) {
@@ -88,11 +60,9 @@ namespace UnityEngine {
 
     internal static void ResetGlobals() {
       lock (sync) {
-        floats.Clear();
         vectors.Clear();
         matrices.Clear();
         textures.Clear();
-        keywords.Clear();
       }
     }
   }

@@ -12,18 +12,7 @@ namespace UnityEngine {
     public Texture2D(int width, int height, TextureFormat format, bool mipmap) {
       this.width = width;
       this.height = height;
-      this.format = format;
-      var levels = 1;
-      if (mipmap) {
-        for (var size = System.Math.Max(width, height); size > 1; size /= 2) {
-          levels++;
-        }
-      }
-      mipmapCount = levels;
     }
-
-    public TextureFormat format { get; private set; }
-    public int mipmapCount { get; private set; }
 
     /// <summary>
     /// The pixels of a mip level: those set, or blank (clear) ones of the level's size.

@@ -64,7 +64,6 @@ namespace UnityEngine {
     public Vector3 InverseTransformPoint(Vector3 position) { return worldToLocalMatrix.MultiplyPoint3x4(position); }
 
     // Directions turn with the rotation only, unscaled.
-    public Vector3 TransformDirection(Vector3 direction) { return rotation * direction; }
     public Vector3 InverseTransformDirection(Vector3 direction) { return Quaternion.Inverse(rotation) * direction; }
 
     public Transform parent {
@@ -157,17 +156,6 @@ namespace UnityEngine {
     public Transform FindChild(string n) { return Find(n); }
 
     public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
-
-    public void LookAt(Transform target) { LookAt(target.position, Vector3.up); }
-    public void LookAt(Transform target, Vector3 worldUp) { LookAt(target.position, worldUp); }
-    public void LookAt(Vector3 worldPosition) { LookAt(worldPosition, Vector3.up); }
-
-    public void LookAt(Vector3 worldPosition, Vector3 worldUp) {
-      var direction = worldPosition - position;
-      if (direction.sqrMagnitude > 0) {
-        rotation = Quaternion.LookRotation(direction, worldUp);
-      }
-    }
   }
 
 }

@@ -26,7 +26,7 @@ namespace Evrerel.Sky {
 		}
 
 		public LoadWork<Texture> LoadTextureAsync(string path, object lodInfo = null, Action<LodResource<Texture>> onLoadCompleted = null, ResourceSourceType sourceType = ResourceSourceType.StreamingAssets, object userData = null) {
-			return Load<Texture>(path, ".png", sourceType, file => new Texture2D(ImageSize(file, 16), ImageSize(file, 20)) { name = Path.GetFileNameWithoutExtension(file) });
+			return Load<Texture>(path, ".png", sourceType, BlankTexture);
 		}
 
 		LoadWork<T> Load<T>(string path, string extension, ResourceSourceType sourceType, Func<string, T> fromFile) where T : UnityEngine.Object {
@@ -43,14 +43,16 @@ namespace Evrerel.Sky {
 		}
 
 		/// <summary>
-		/// A PNG's width (offset 16) or height (offset 20), big-endian.
+		/// A blank texture of the PNG's width and height, read big-endian from its header (offsets 16
+		/// and 20).
 		/// </summary>
-		static int ImageSize(string file, int offset) {
+		static Texture BlankTexture(string file) {
 			byte[] header;
 			using (var reader = new BinaryReader(File.OpenRead(file))) {
 				header = reader.ReadBytes(24);
 			}
-			return header[offset] << 24 | header[offset + 1] << 16 | header[offset + 2] << 8 | header[offset + 3];
+			Func<int, int> big = i => header[i] << 24 | header[i + 1] << 16 | header[i + 2] << 8 | header[i + 3];
+			return new Texture2D(big(16), big(20)) { name = Path.GetFileNameWithoutExtension(file) };
 		}
 	}
 }
