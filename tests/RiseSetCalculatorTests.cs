@@ -40,4 +40,29 @@ public class RiseSetCalculatorTests {
     Assert.Equal(0, RiseSetCalculator.RiseTime(Utc(2024, 12, 21), tromso, 0.833));
     Assert.Equal(0, RiseSetCalculator.SetAfterRiseTime(Utc(2024, 12, 21), 0, tromso, 0.833));
   }
+
+  [Fact]
+  public void LocalDayFollowsTheMachinesZone() {
+    var zone = Environment.GetEnvironmentVariable("TZ");
+    try {
+      Environment.SetEnvironmentVariable("TZ", "Europe/London");
+      TimeZoneInfo.ClearCachedData();
+      var afternoon = Utc(2024, 7, 1, 15, 30);
+      Assert.Equal(1, TimeUtils.LocalZoneHour(afternoon));
+      Assert.Equal(new DateTime(2024, 7, 1, 16, 30, 0), TimeUtils.LocalDate(afternoon));
+      Assert.Equal(Utc(2024, 7, 1, 23), TimeUtils.StartOfDay(Utc(2024, 7, 1, 23, 30)), 5);
+
+      // 10:00 local on 21 December in Sydney (UTC+11): the day is the 21st, sunrise before sunset.
+      Environment.SetEnvironmentVariable("TZ", "Australia/Sydney");
+      TimeZoneInfo.ClearCachedData();
+      var sydney = SunAltitude(-33.8688, 151.2093);
+      var rise = RiseSetCalculator.RiseDayTime(Utc(2024, 12, 20, 23), sydney, 0.833);
+      var set = RiseSetCalculator.SetAfterRiseDayTime(Utc(2024, 12, 20, 23), rise, sydney, 0.833);
+      Assert.InRange((rise - Utc(2024, 12, 20, 18, 41)) * 1440, -3, 3);
+      Assert.InRange((set - Utc(2024, 12, 21, 9, 5)) * 1440, -3, 3);
+    } finally {
+      Environment.SetEnvironmentVariable("TZ", zone);
+      TimeZoneInfo.ClearCachedData();
+    }
+  }
 }

@@ -122,7 +122,7 @@ namespace Evrerel {
     public static float LocalZoneHour(double JD) {
       var date = UtcTime(JD);
       // Uses the zone of the machine running the code, not the observer's location.
-      var zone = TimeZone.CurrentTimeZone.GetUtcOffset(date);
+      var zone = TimeZoneInfo.Local.GetUtcOffset(date);
       // A negative offset keeps both parts negative, e.g. −3:30 gives −3.5.
       return zone.Hours + (float)zone.Minutes / 60;
     }
