@@ -276,15 +276,24 @@ public class SurfaceTests {
     var plain = builder.BuildPlainTextMesh("Tycho", font, 32);
     Assert.Equal(20, plain.vertices.Length);
     Assert.Equal(30, plain.triangles.Length);
-    var feature = new FeatureData { name = "Tycho", lon = -11.36f, lat = -43.31f, drawSize = 0.1f };
-    var label = builder.MakeMesh(feature, font, 32);
-    foreach (var v in label.vertices) {
-      Assert.Equal(1.015f + 0.1f * 0.01f, v.magnitude, 3);
+    var atlas = new PlanetAtlas();
+    atlas.LoadAtlas("Moon", 0.2727f);
+    foreach (var name in new[] { "Mare Tranquillitatis", "Tycho" }) {
+      var feature = atlas.GetFeatureDataByName(name);
+      var label = builder.MakeMesh(feature, font, 32);
+      var v = label.vertices;
+      foreach (var vertex in v) {
+        Assert.Equal(1.015f + feature.drawSize * 0.01f, vertex.magnitude, 3);
+      }
+      Vector3 place;
+      atlas.GetLocationCoordinates(name, out place);
+      Assert.InRange(Vector3D.Angle(label.bounds.center, place) * MathEx.Rad2Deg, 0, 1);
+      // Read from west to east, the tops of the letters to the north.
+      var east = (Vector3)MathEx.LonLatDegToDecart(feature.lon + 90, 0);
+      var north = (Vector3)MathEx.LonLatDegToDecart(feature.lon + 180, 90 - feature.lat);
+      Assert.True(Vector3.Dot(v[v.Length - 1] - v[0], east) > 0);
+      Assert.True(Vector3.Dot(v[0] - v[1], north) > 0);
     }
-    // The labels' own axes: (cos lat cos lon, sin lat, cos lat sin lon).
-    double lon = -11.36 * MathEx.Deg2Rad, lat = -43.31 * MathEx.Deg2Rad;
-    var place = new Vector3D(Math.Cos(lat) * Math.Cos(lon), Math.Sin(lat), Math.Cos(lat) * Math.Sin(lon));
-    Assert.InRange(Vector3D.Angle(label.bounds.center, place) * MathEx.Rad2Deg, 0, 1);
 
     var ring = builder.BuildPlainTextMesh("Ring", font, 32);
     builder.MakeCylindricalMesh(30, 2, ref ring);

@@ -1,3 +1,4 @@
+using Evrerel.MathLib;
 using UnityEngine;
 namespace Evrerel.Sky.Atlas
 {
@@ -107,9 +108,9 @@ namespace Evrerel.Sky.Atlas
                 float aLon = leftLon + x * (rightLon - leftLon);
                 float aLat = bottomLat + y * (topLat - bottomLat);
                 float cosB = Mathf.Cos(aLat);
-                // This is the standard conversion from latitude and longitude to a point on the
-                // unit sphere, with Y pointing up.
-                vertices[i] = new Vector3((float)(cosB * Mathf.Cos(aLon)), (float)(Mathf.Sin(aLat)), (float)(cosB * Mathf.Sin(aLon)));
+                // The conversion from latitude and longitude to a point on the unit sphere that
+                // every other place on a body uses, with Y pointing up.
+                vertices[i] = MathEx.LonLatDegToDecart(aLon * Mathf.Rad2Deg, aLat * Mathf.Rad2Deg);
                 vertices[i] *= r;
             }
 
