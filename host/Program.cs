@@ -51,6 +51,10 @@ public static class Program {
 					AndroidJavaObject.UnitySendMessage("NotificationScript", "OnPushReceived", rest);
 					Run(0.5f);
 					break;
+				case "lowmemory":
+					AndroidJavaObject.UnitySendMessage("MemoryWarningListener", "WarningCallback", "low memory");
+					Run(0.5f);
+					break;
 				case "install":
 					AndroidJavaObject.installed.Add(rest);
 					break;

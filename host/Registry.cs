@@ -4,6 +4,7 @@ using Evrerel.Interface;
 using Evrerel.Interface.Feature;
 using Evrerel.Interface.Menu;
 using Evrerel.Sky;
+using UnityStandardAssets.ImageEffects;
 
 /// <summary>
 /// The stand-in for the project's asset files: every prefab the code loads by path, built from the
@@ -99,8 +100,9 @@ public static class Registry {
 
 	/// <summary>
 	/// The scene "Main": the sky viewer with its figure, labels, picture and cameras, the Milky
-	/// Way, and the interface with its buttons, panels and alerts, wired as the inspector wires
-	/// them; built inactive and started at once, as a loaded scene starts.
+	/// Way, the camera effects router, the low-memory listener, and the interface with its buttons,
+	/// panels and alerts, wired as the inspector wires them; built inactive and started at once, as
+	/// a loaded scene starts.
 	/// </summary>
 	static void BuildMain() {
 		var main = new GameObject("Main");
@@ -112,10 +114,27 @@ public static class Registry {
 
 		var gala = new GameObject("Gala");
 		gala.transform.SetParent(main.transform, false);
+		// The faces of a box round the Gala camera, each turned to show its front (local up) to it.
+		var faces = new[] { Vector3.right, Vector3.left, Vector3.up, Vector3.down, Vector3.forward, Vector3.back };
 		for (int i = 0; i < 6; i++) {
-			Part("Plane" + i, gala.transform);
+			var plane = Part("Plane" + i, gala.transform).transform;
+			plane.localPosition = faces[i] * 1024;
+			plane.localRotation = Quaternion.FromToRotation(Vector3.up, -faces[i]);
 		}
+		galaCamera.farClipPlane = 2048;
 		gala.AddComponent<Evrerel.GalaScript>();
+
+		// The effects router: a camera of its own, drawn after the sky's cameras and before the
+		// interface's, that renders the sky's cameras through the effects before it draws.
+		var effects = NewCamera("EffectsCamera", main.transform, 1.5f);
+		effects.clearFlags = CameraClearFlags.Nothing;
+		effects.gameObject.AddComponent<BloomOptimized>();
+		effects.gameObject.AddComponent<Tonemapping>();
+		effects.gameObject.AddComponent<BlurOptimized>();
+		var router = effects.gameObject.AddComponent<CamerasEffectsManager>();
+		router.mainCameras.Add(galaCamera);
+		router.mainCameras.Add(mainCamera);
+		new GameObject("MemoryWarningListener").AddComponent<MemoryWarningListener>().transform.SetParent(main.transform, false);
 
 		var sky = new GameObject("Sky");
 		sky.transform.SetParent(main.transform, false);

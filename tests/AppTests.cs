@@ -212,4 +212,58 @@ public class AppTests {
     Debug.hook = null;
     Assert.Contains("RemotePushAccepted", logs);
   }
+
+  [Fact]
+  public void MilkyWayPlanesFaceTheGalaCameraFromABox() {
+    var sky = Start();
+    var camera = sky.galaCamera.transform.position;
+    var normals = new List<Vector3>();
+    foreach (Transform plane in GameObject.Find("Gala").transform) {
+      Assert.Equal(1024, (plane.position - camera).magnitude, 2);
+      Assert.Equal(1, Vector3.Dot(plane.up, (camera - plane.position).normalized), 4);
+      Assert.DoesNotContain(normals, n => (n - plane.up).magnitude < 0.1f);
+      normals.Add(plane.up);
+      foreach (var corner in plane.GetComponent<MeshFilter>().mesh.vertices) {
+        Assert.InRange((plane.TransformPoint(corner) - camera).magnitude, 0, sky.galaCamera.farClipPlane);
+      }
+    }
+    Assert.Equal(6, normals.Count);
+  }
+
+  [Fact]
+  public void EffectsRouterDrawsTheSkyThroughItsTargetsUntilQualityDrops() {
+    var sky = Start();
+    var router = UnityEngine.Object.FindObjectOfType<CamerasEffectsManager>();
+    try {
+      Camera.renders.Clear();
+      Graphics.blits.Clear();
+      PlayerLoop.Frame();
+      // The device's quality takes the HDR path: bloom and tone mapping, the picture, then its blur.
+      Assert.False(sky.mainCamera.enabled);
+      Assert.Same(router.rtHDR, sky.galaCamera.targetTexture);
+      Assert.Same(router.rtHDR, sky.mainCamera.targetTexture);
+      Assert.Equal(new[] { sky.galaCamera, sky.mainCamera, router.GetComponent<Camera>() }, Camera.renders.Take(3));
+      var hdr = router.rtHDR;
+      var ldr = router.rtLDR;
+      Assert.Equal(new[] { Tuple.Create(hdr, hdr), Tuple.Create(hdr, ldr), Tuple.Create(ldr, (RenderTexture)null), Tuple.Create(ldr, ldr) },
+        Graphics.blits.Select(b => Tuple.Create((RenderTexture)b.Item1, b.Item2)));
+
+      Evrerel.Device.DynamicQuality = 2;
+      PlayerLoop.Frame();
+      Assert.True(sky.mainCamera.enabled && sky.galaCamera.enabled);
+      Assert.Null(sky.mainCamera.targetTexture);
+      Assert.Equal(0, RenderTexture.temporaryCount);
+    } finally {
+      Evrerel.Device.DynamicQuality = -1;
+    }
+  }
+
+  [Fact]
+  public void LowMemoryWarningUnloadsAndCollects() {
+    Start();
+    var collections = GC.CollectionCount(GC.MaxGeneration);
+    AndroidJavaObject.UnitySendMessage("MemoryWarningListener", "WarningCallback", "low memory");
+    Assert.Contains("unused assets unloaded", Application.actions);
+    Assert.True(GC.CollectionCount(GC.MaxGeneration) > collections);
+  }
 }

@@ -36,17 +36,6 @@ public class DeviceServicesTests {
   }
 
   [Fact]
-  public void LowMemoryMessageUnloadsAndCollects() {
-    new SolarScene();
-    new GameObject("MemoryWarningListener").AddComponent<MemoryWarningListener>();
-    var unloads = Resources.unloads;
-    var collections = GC.CollectionCount(GC.MaxGeneration);
-    AndroidJavaObject.UnitySendMessage("MemoryWarningListener", "WarningCallback", "low memory");
-    Assert.Equal(unloads + 1, Resources.unloads);
-    Assert.True(GC.CollectionCount(GC.MaxGeneration) > collections);
-  }
-
-  [Fact]
   public void FeedbackVibratesExceptOnHapticModels() {
     var vibrations = Handheld.vibrations;
     FeedbackEngine.Feedback();

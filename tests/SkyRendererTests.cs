@@ -117,5 +117,12 @@ public class SkyRendererTests {
     Assert.False(go.activeSelf);
     trails.TailAngle = 1;
     Assert.True(go.activeSelf);
+
+    // A camera that draws it sets the line width for its own pixel height.
+    var camera = new GameObject("Camera").AddComponent<Camera>();
+    camera.rect = new Rect(0, 0, 1, 0.5f);
+    SolarScene.Frames(1);
+    var expected = trails.baseWidth * Utils.PixelScale(1) * Math.Tan(30 * MathEx.Deg2Rad) / camera.pixelHeight;
+    Assert.Equal(expected, trails.meshRenderer.sharedMaterial.GetFloat("_TanCamera"), 6);
   }
 }

@@ -105,18 +105,25 @@ namespace UnityEngine {
     }
 
     /// <summary>
-    /// Draws nothing; counts the render and, as Unity does after a camera renders, sends
-    /// OnRenderObject to the scripts with this camera as the current one.
+    /// Draws nothing; counts the render and, as Unity does, sends OnWillRenderObject to the scripts
+    /// on objects with an enabled renderer, OnPreRender to its own scripts and, after it renders,
+    /// OnRenderObject to the scripts, with this camera as the current one.
     /// </summary>
     public void Render() {
+      var previous = current;
+      current = this;
+      foreach (var script in PlayerLoop.behaviours.ToArray()) {
+        var renderer = script.GetComponent<Renderer>();
+        if (renderer != null && renderer.enabled && PlayerLoop.Runs(script)) {
+          MonoBehaviour.Send(script, "OnWillRenderObject");
+        }
+      }
       foreach (var script in gameObject.GetComponents<MonoBehaviour>()) {
         if (PlayerLoop.Runs(script)) {
           MonoBehaviour.Send(script, "OnPreRender");
         }
       }
       RenderWithShader(null, null);
-      var previous = current;
-      current = this;
       foreach (var script in PlayerLoop.behaviours.ToArray()) {
         if (PlayerLoop.Runs(script)) {
           MonoBehaviour.Send(script, "OnRenderObject");

@@ -160,14 +160,10 @@ namespace UnityEngine {
       }
     }
 
-    /// <summary>
-    /// Not Unity's: how many times unused assets were unloaded.
-    /// </summary>
-    public static int unloads;
-
-    // Nothing is held that the stand-in could free; the operation is counted and done at once.
+    // Nothing is held that the stand-in could free; the operation is recorded, printed and done at
+    // once.
     public static AsyncOperation UnloadUnusedAssets() {
-      unloads++;
+      Application.Record("unused assets unloaded");
       return new AsyncOperation(true);
     }
   }
