@@ -107,7 +107,6 @@ namespace Evrerel.Sky.Atlas
                 float y = (vertices[i].y - yMin) / (yMax - yMin);
                 float aLon = leftLon + x * (rightLon - leftLon);
                 float aLat = bottomLat + y * (topLat - bottomLat);
-                float cosB = Mathf.Cos(aLat);
                 // The conversion from latitude and longitude to a point on the unit sphere that
                 // every other place on a body uses, with Y pointing up.
                 vertices[i] = MathEx.LonLatDegToDecart(aLon * Mathf.Rad2Deg, aLat * Mathf.Rad2Deg);
