@@ -120,11 +120,30 @@ public class CamerasEffectsManager : MonoBehaviour
     }
 
     /// <summary>
+    /// Releases the targets and hands the cameras back; the next Update after a re-enable starts
+    /// the effects again.
+    /// </summary>
+    private void OnDisable()
+    {
+        DisableHDREffects();
+        DisableBlurEffects();
+        if (isVisualEffectsActiveHDR || isVisualEffectsActiveBlur)
+        {
+            DisableAllEffects();
+        }
+        isVisualEffectsActiveHDR = false;
+        isVisualEffectsActiveBlur = false;
+    }
+
+    /// <summary>
     /// Registered cameras are disabled so Unity no longer draws them itself; OnPreRender renders
-    /// them by hand in depth order instead.
+    /// them by hand in depth order instead. Cameras destroyed since they were registered are
+    /// dropped first.
     /// </summary>
     private void EnableEffects()
     {
+        mainCameras.RemoveAll(camera => camera == null);
+        preBlurCameras.RemoveAll(camera => camera == null);
         foreach (var camera in mainCameras)
         {
             camera.enabled = false;
@@ -370,12 +389,12 @@ public class CamerasEffectsManager : MonoBehaviour
     }
     
     /// <summary>
-    /// Registered main cameras stay disabled; the list is kept in depth order so later cameras draw
-    /// over earlier ones.
+    /// Registered main cameras stay disabled while an effect mode is active, and draw themselves
+    /// otherwise; the list is kept in depth order so later cameras draw over earlier ones.
     /// </summary>
     public void AddMainCamera(Camera camera)
     {
-        camera.enabled = false;
+        camera.enabled = !(isVisualEffectsActiveHDR || isVisualEffectsActiveBlur);
         mainCameras.Add(camera);
         mainCameras.Sort((Camera x, Camera y) => { return x.depth.CompareTo(y.depth); });
     }

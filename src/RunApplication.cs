@@ -25,9 +25,9 @@ public class RunApplication : MonoBehaviour
     IEnumerator Start () 
     {
         instance = this;
-        Application.backgroundLoadingPriority = ThreadPriority.Low;
-        // The splash runs at 10 fps with low loading priority so the scene load gets the device's
-        // time; the main scene raises it to 60.
+        Application.backgroundLoadingPriority = ThreadPriority.High;
+        // The splash runs at 10 fps with high loading priority so the scene load gets the device's
+        // time; the main scene raises the frame rate to 60.
         Application.targetFrameRate = 10;
         yield break;
     }

@@ -52,6 +52,17 @@ public class EffectsAndDeviceTests {
     Assert.Equal(0, RenderTexture.temporaryCount);
     Assert.True(sky.enabled);
     Assert.True(stars.enabled);
+
+    // Registered while no effect runs, a camera draws itself; one destroyed meanwhile is dropped
+    // when the effects come back.
+    var late = NewCamera("Late", 3);
+    manager.AddMainCamera(late);
+    Assert.True(late.enabled);
+    Object.DestroyImmediate(stars.gameObject);
+    Device.DynamicQuality = 7;
+    SolarScene.Frames(1);
+    Assert.Equal(new[] { sky, late }, manager.mainCameras);
+    Assert.False(late.enabled);
     Device.DynamicQuality = -1;
   }
 
