@@ -85,6 +85,8 @@ public class PanelsAndAlertsTests {
     var root = Interface();
     var alerts = root.GetComponent<AlertManager>();
     SolarScene.Frames(1);
+    // The launch notice is answered first: no other alert shows while it is open.
+    Press(alerts.Ok.okButton);
     string pressed = null;
     Assert.True(alerts.ShowAlertOkCancel("Question", "Go on?", "Next sign", who => pressed = who));
     Assert.True(alerts.OkCancel.IsOpening);

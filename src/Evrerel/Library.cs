@@ -224,10 +224,11 @@ public static class Device
 	public static bool Is12HourFormat
 	{
 		get {
-			// Each read creates a new Java object and needs the Android plugin class on the
-			// device.
-			AndroidJavaObject res = new AndroidJavaObject( "com.renranix.plugin.AmPlugin");
-			return !res.Call<bool> ("Is24HourFormat");
+			// Each read creates a new Java object, released after the call, and needs the Android
+			// plugin class on the device.
+			using (AndroidJavaObject res = new AndroidJavaObject( "com.renranix.plugin.AmPlugin")) {
+				return !res.Call<bool> ("Is24HourFormat");
+			}
 		}
 	}
 

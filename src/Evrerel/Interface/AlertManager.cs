@@ -17,7 +17,7 @@ using Evrerel.Characters;
 
 /// <summary>
 /// Owns one reused instance each of the OK, OK/cancel and rate alerts, so showing an alert
-/// overwrites the previous content.
+/// overwrites the previous content; while one is open, another is refused.
 /// </summary>
 public class AlertManager : Singleton<AlertManager>
 {
@@ -68,6 +68,7 @@ public class AlertManager : Singleton<AlertManager>
 		OkCancel = LoadAlert (_okCancelPrefab);
 		RateView = LoadAlert (_ratePrefab);
 		_panelList = new List<Feature.Alert>(){Ok, OkCancel, RateView};
+		_panelList.RemoveAll(alert => alert == null);
 
 		_notificationCenter = new ServerNotificationCenter(appIdentifier.ApplicationIdentifier, "http://couchdb.example/app-notifications");
 		_rateCenter = new RateNotificationCenter(appIdentifier.ApplicationIdentifier, "http://couchdb.example/app-rate");
@@ -193,13 +194,14 @@ public class AlertManager : Singleton<AlertManager>
 	void OpenAlert(Feature.Alert alert)
 	{		
 		Analytics.LogEvent ("Alert", "Open", alert.type, true);
+		IsAlertOpened = true;
 		alert.Open ();
 	}
 	
 	void CloseAlert(Feature.Alert alert)
 	{
 		Analytics.LogEvent ("Alert", "Close", alert.type, true);
-
+		IsAlertOpened = false;
 		alert.Close ();
 	}
 
