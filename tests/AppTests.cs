@@ -170,6 +170,8 @@ public class AppTests {
     // An old copy is fetched again after a pause, and the server's free listing applies.
     File.SetLastWriteTimeUtc(config, new DateTime(2000, 1, 1));
     ResumeAndWaitFor(() => File.GetLastWriteTimeUtc(config).Year > 2000);
+    // The download's callback is queued for the main thread just after the file is in place.
+    System.Threading.Thread.Sleep(200);
     Program.Run(0.1f);
     Program.Tap("sisterApp");
     Assert.EndsWith("Free&referrer=utm_source%3Daffiliate%26utm_campaign%3DZodiac", Application.actions.Last());
