@@ -96,7 +96,15 @@ public class PrecomputedTrackTests {
     var text = ElementsLine(JD, 0.2, 2, 30, 40, 10, 1.3, 540) + "\n" +
       ElementsLine(JD + 100, 0.25, 2.5, 31, 42, 80, 1.35, 573) + "\n" +
       ElementsLine(JD + 200, 0.22, 2.2, 30, 41, 150, 1.32, 552) + "\n";
-    var multi = new MultiEllipseBodyMath(WriteAsset("elements.txt", System.Text.Encoding.ASCII.GetBytes(text)));
+    // A device whose culture writes decimal commas reads the same table.
+    var culture = CultureInfo.CurrentCulture;
+    CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+    MultiEllipseBodyMath multi;
+    try {
+      multi = new MultiEllipseBodyMath(WriteAsset("elements.txt", System.Text.Encoding.ASCII.GetBytes(text)));
+    } finally {
+      CultureInfo.CurrentCulture = culture;
+    }
     Assert.Equal(JD, multi.FirstJD);
     Assert.Equal(JD + 200, multi.LastJD);
     Assert.Equal(0.25, multi.MaxEccentricity);

@@ -35,6 +35,17 @@ public class RiseSetCalculatorTests {
   }
 
   [Fact]
+  public void TransitIsSoughtWithinTheInterval() {
+    // A body on the meridian at noon: the upper culmination then, the lower one at midnight.
+    var noon = Utc(2024, 6, 20, 12);
+    RiseSetCalculator.AltitudeAngleHandler altitude = jd => Math.Cos(2 * Math.PI * (jd - noon));
+    RiseSetCalculator.ObjectLongitudeHandle longitude = jd => (jd - noon) * 360;
+    Assert.InRange((RiseSetCalculator.TransitTime(noon - 0.4, noon + 0.4, 0, altitude, longitude) - noon) * 1440, -1, 1);
+    // Over the night before, only the lower culmination lies in the interval.
+    Assert.InRange((RiseSetCalculator.TransitTime(noon - 0.9, noon - 0.1, 0, altitude, longitude) - (noon - 0.5)) * 1440, -1, 1);
+  }
+
+  [Fact]
   public void NoSunriseInPolarNight() {
     var tromso = SunAltitude(69.65, 18.96);
     Assert.Equal(0, RiseSetCalculator.RiseTime(Utc(2024, 12, 21), tromso, 0.833));

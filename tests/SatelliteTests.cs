@@ -33,6 +33,8 @@ public class SatelliteTests {
     var later = new Orbit(new Tle("1 25544U 98067A   24185.50000000  .00016717  00000-0  30470-3 0  9990",
       "2 25544  51.6400 190.0000 0005000  90.0000 100.0000 15.50000000 00000"));
     var before = station.GetPosition(JD + 1.5);
+    station.AddTles(new List<Orbit>());
+    Assert.Equal(before, station.GetPosition(JD + 1.5));
     station.AddTles(new List<Orbit> { later });
     Assert.Equal(new SatelliteBodyMath(later).GetPosition(JD + 1.5), station.GetPosition(JD + 1.5));
     Assert.NotEqual(before, station.GetPosition(JD + 1.5));

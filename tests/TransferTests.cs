@@ -53,6 +53,10 @@ public class TransferTests {
     Assert.InRange(Wiring.MaxStep(merge, JD + 0.4, JD + 1.6, 0.0002), 0, 0.05);
     var range = RadiusRange(merge, JD + 1, JD + 1.5);
     Assert.True(range[1] / range[0] > 3, "the radius swings between perigee and apogee");
+    // At apogee the sampled radius lies just beyond the mean ellipse, so the size is taken again
+    // from the orbit's other side; the path still meets the target.
+    var atApogee = new MergeEllipseBodyMath(earth, Wiring.Station(), molniya, JD + 0.5, JD + 1.2);
+    Assert.InRange((atApogee.GetPosition(JD + 1.2 - 1e-6) - Wiring.Relative(molniya, earth, JD + 1.2)).magnitude, 0, 2e-3);
   }
 
   static Vector3D Speed(IBodyMath body, double jd, double dt) {
@@ -80,6 +84,7 @@ public class TransferTests {
       Assert.InRange((apollo.GetPosition(JD + 4) - X2).magnitude, 0, 1e-6);
       Assert.InRange((Speed(apollo, JD + 1, 1e-6) - S1).magnitude, 0, S1.magnitude * 2e-3);
       Assert.InRange((Speed(apollo, JD + 4, -1e-6) - S2).magnitude, 0, S2.magnitude * 2e-3);
+      Assert.Equal(apollo.GetPosition(JD + 4), apollo.GetPosition(JD + 5));
     }
   }
 

@@ -84,7 +84,7 @@ namespace Evrerel.Astronomy
 		{
 			SetLaunchPH(parent, launchJD, launchLonLatAlt);
 			// FinishInit runs with no target and sets angle from RAS; the lines below then replace
-			// angle and dx for the given direction.
+			// angle, dx and the period for the given direction.
 			FinishInit(parent, null, launchJD, mergeJD);
 			
 			// Launch is a factor of axis and angle. Since we have final angle, just find orbit axis:
@@ -97,6 +97,7 @@ namespace Evrerel.Astronomy
 			// We have our landing point vector=lp, axis=launchAxis, angle speed=RAS and time=T
 			angle = LaunchBodyMath.GetAngle(lp, fromDirLocal, launchAxis, RAS, T);
 			dx = angle / T;
+			orbitPeriod = 2 * Math.PI * T / angle;
 		}
 		
 		QuaternionD SetLaunchPH(IBodyMath parent, double launchJD, Vector3D launchLonLatAlt)

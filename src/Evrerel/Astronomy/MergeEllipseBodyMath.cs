@@ -104,8 +104,8 @@ namespace Evrerel.Astronomy
 				if (Math.Abs(nextCosFi) > 1) {
 					Vector3D nextC = next.GetPosition(finishJD + nextOrbitPeriod / 2.0);
 					double dd = nextC.magnitude;
-					nextCosFi = (1 - 2 / (h2 / dd + 1)) / nextEcc;
-					nextParent = h2 * (1 - nextEcc * nextCosFi) / (1 - nextEcc * nextEcc);
+					nextCosFi = (2 / (h2 / dd + 1) - 1) / nextEcc;
+					nextParent = h2 * (1 + nextEcc * nextCosFi) / (1 - nextEcc * nextEcc);
 				}
 				if (Math.Abs(nextCosFi) <= 1) {
 					E = nextEcc;

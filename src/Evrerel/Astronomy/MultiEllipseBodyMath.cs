@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using Evrerel.Astronomy.Planets.Celestia;
 using System.IO;
 using System;
+using System.Globalization;
 using Evrerel.MathLib;
 
 namespace Evrerel.Astronomy
@@ -26,14 +27,14 @@ namespace Evrerel.Astronomy
 			for (int i = 0; i != lines.Length; i++)
 			{
 				string s = lines[i];
-				double jd = Convert.ToDouble(s.Substring(0, 17));
-				double e = Convert.ToDouble(s.Substring(51, 22));
-				double qx = Convert.ToDouble(s.Substring(99, 22));
-				double qy = Convert.ToDouble(s.Substring(123, 22));
-				double I = Convert.ToDouble(s.Substring(147, 22));
-				double om = Convert.ToDouble(s.Substring(219, 22));
-				double w = Convert.ToDouble(s.Substring(267, 22));
-				double ma = Convert.ToDouble(s.Substring(315, 22));
+				double jd = Convert.ToDouble(s.Substring(0, 17), CultureInfo.InvariantCulture);
+				double e = Convert.ToDouble(s.Substring(51, 22), CultureInfo.InvariantCulture);
+				double qx = Convert.ToDouble(s.Substring(99, 22), CultureInfo.InvariantCulture);
+				double qy = Convert.ToDouble(s.Substring(123, 22), CultureInfo.InvariantCulture);
+				double I = Convert.ToDouble(s.Substring(147, 22), CultureInfo.InvariantCulture);
+				double om = Convert.ToDouble(s.Substring(219, 22), CultureInfo.InvariantCulture);
+				double w = Convert.ToDouble(s.Substring(267, 22), CultureInfo.InvariantCulture);
+				double ma = Convert.ToDouble(s.Substring(315, 22), CultureInfo.InvariantCulture);
 				
 				_orbits.Add(new EllipticalOrbit(AstroConstants.Pericenter(w, e), e, qx, qy, I, om, ma, jd, false));
 				// Only the first record sets orbitSize.

@@ -71,8 +71,8 @@ public class OrbitCache
 	}
 	
 	/// <summary>
-	/// Regular orbits use period/256. Others use accuracy × period/16, but any period above
-	/// MAX_ORBIT_PERIOD uses MAX_ORBIT_PERIOD itself. For example, period 1600 at accuracy 1 gives
+	/// Regular orbits use period/256. Others use accuracy × period/16, any period above
+	/// MAX_ORBIT_PERIOD counting as MAX_ORBIT_PERIOD. For example, period 1600 at accuracy 1 gives
 	/// step 100.
 	/// </summary>
 	public void SetAccuracy(double value) {
@@ -82,7 +82,7 @@ public class OrbitCache
 		if (_isRegular)
 			_spline.Step = orbitPeriodForStep / SEGMENTS;
 		else
-			_spline.Step = (double)_accuracy * (orbitPeriodForStep > MAX_ORBIT_PERIOD ? MAX_ORBIT_PERIOD : orbitPeriodForStep / 16);
+			_spline.Step = (double)_accuracy * (orbitPeriodForStep > MAX_ORBIT_PERIOD ? MAX_ORBIT_PERIOD : orbitPeriodForStep) / 16;
 		
 		const double TOLERANCE = 1e-3;
 		// The spline tolerance scales with accuracy: 1e-3 at accuracy 1.

@@ -341,12 +341,11 @@ namespace Evrerel.Astronomy {
     /// </summary>
 
     public static double TransitTime(double fromJD, double toJD, double observerLongitude, AltitudeAngleHandler altitudeAngle, ObjectLongitudeHandle objectLongitude) {
-      // Steps follow the given span, but end is always fromJD + 1, so the first pass scans one day
-      // whatever toJD is.
+      // Steps follow the given span, at most a day; the first pass scans from fromJD to toJD.
       var span = Math.Min(1, toJD - fromJD);
       var spans = new[] { span / 50, span / 400, span / 3200, span / 25600 };
       double start = fromJD;
-      double end = fromJD + 1;
+      double end = toJD;
       double JD, value, object_lt;
       for (int i = 0; i < spans.Length; ++i) {
         double s = spans[i];

@@ -102,6 +102,10 @@ namespace Evrerel.Astronomy {
         /// with equal epochs keep their arrival order.
         /// </summary>
         public void AddTles(List<Orbit> tles) {
+            // An empty list adds nothing and leaves the single set in use.
+            if (tles.Count == 0) {
+                return;
+            }
             if (_orbits == null) {
                 _orbits = new List<Orbit>();
             }
