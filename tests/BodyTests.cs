@@ -39,6 +39,8 @@ public class BodyTests {
     BaseBody.OnSurfaceChanged = (b, name) => changed.Add(name);
     body.SurfaceMode = "AtlasMode";
     Assert.Equal("AtlasMode", body.SurfaceMode);
+    // The body is faded out, and so are the surfaces the mode adds.
+    Assert.Equal(0f, body.GetSurface("Atlas").opacity);
     Assert.False(body.SurfaceEnabled("Atlas"));
     Assert.False(body.SurfaceEnabled("HD"));
     // Nothing opens while the globe's resources are not in.
@@ -64,6 +66,17 @@ public class BodyTests {
     Assert.False(body.GetSurface("BumpCloud").gameObject.activeSelf);
     body.EnableSurface("Interior", true);
     Assert.True(body.SurfaceEnabled("Interior"));
+
+    // A mode switch while the interior opens turns the interior back first, then the rest.
+    body.EnableSurface("Atlas", true);
+    body.SurfaceMode = "InteriorMode";
+    SolarScene.Frames(30);
+    changed.Clear();
+    body.SurfaceMode = "BaseMode";
+    SolarScene.Frames(300);
+    Assert.Equal(new[] { "Interior", "Atlas", "BumpCloud" }, changed);
+    Assert.False(body.SurfaceEnabled("Interior"));
+    Assert.True(body.SurfaceEnabled("BumpCloud"));
     BaseBody.OnSurfaceChanged = null;
   }
 

@@ -68,6 +68,17 @@ public class SkyRendererTests {
       PlayerLoop.Frame();
     }
     Assert.Equal(0f, figure.alpha);
+
+    // A figure of one star still gets its quad.
+    var db = (SQLite.SQLiteConnection)typeof(ObjectsDB).GetProperty("DB", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
+    db.Execute("insert into ConstellationLine values ('One', ?, ?)", stars[0].id, stars[0].id);
+    try {
+      leo.name = "One";
+      figure.Set(leo);
+      Assert.Equal(4, figure.transform.Find("Vertices").GetComponent<MeshFilter>().mesh.vertices.Length);
+    } finally {
+      db.Execute("delete from ConstellationLine where constellation = 'One'");
+    }
   }
 
   [Fact]

@@ -36,6 +36,8 @@ public class SurfaceTests {
     Assert.Equal(ResourceSourceType.StreamingAssets, loader.meshType);
     body.LoadResources();
     Assert.True(body.IsReady);
+    body.OpacityState = true;
+    SolarScene.Frames(31);
 
     var near = TailAt(scene, body, SolarScene.JD);
     Assert.Equal(8, near.Length);
@@ -60,6 +62,8 @@ public class SurfaceTests {
     Assert.False(body.IsReady);
     SolarScene.Frames(1);
     Assert.True(body.IsReady);
+    body.OpacityState = true;
+    SolarScene.Frames(31);
     var material = loader.lodGameObject.GetComponent<MeshRenderer>().material;
     InfoState.skyObject = mission;
     InfoState.FlyProgress = 0.5f;

@@ -290,6 +290,7 @@ namespace Evrerel.Sky
             surfaces[surfaceName] = script;
             surfaces[surfaceName].gameObject.SetActive(active);
             script.mainColor = this._mainColor;
+            script.opacity = this._opacity;
         }
 
         // immediately remove surface with given name

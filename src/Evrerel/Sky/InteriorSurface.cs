@@ -28,6 +28,11 @@ namespace Evrerel.Sky {
         AnimatedVector3 posAnim = new AnimatedVector3();
 
         void InitSurfaces() {
+            // The copies taken by an earlier setup are released before new ones are taken.
+            if (o1Renderer != null) {
+                Destroy(o1Renderer.sharedMaterial);
+                Destroy(o2Renderer.sharedMaterial);
+            }
             o1Renderer = o1.GetComponent<UnityEngine.Renderer>();
             // Assigning through the material property gives each renderer its own copy of the
             // owner's shared material, so the depth offset and shader changes below do not leak

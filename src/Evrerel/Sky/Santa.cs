@@ -143,7 +143,10 @@ namespace Evrerel.Sky
         void UpdateBoost() 
         {
             if (boostTime < 1e-6)
+            {
+                _boost = 0;
                 return;
+            }
 
             if (boostTime > DECELERATION_TIME)
             {
@@ -165,7 +168,7 @@ namespace Evrerel.Sky
             }
             
             // boostTime can drop slightly below zero on the last frame; the early return then
-            // stops updates and _boost keeps its last value.
+            // stops updates and clears the last small boost.
             boostTime -= Time.deltaTime;
         }
 

@@ -237,6 +237,11 @@ namespace Evrerel.Sky
                         prevStep = step;
                     }
                 }
+                else if (vertexToStart != null)
+                {
+                    // A lone star has nothing to order; it is revealed at the first step.
+                    starOrder[vertexToStart] = 0;
+                }
             }
 
             // The whole reveal fits in AnimationTime. Example: Depth 15 gives min(0.15, 1.5/16) =

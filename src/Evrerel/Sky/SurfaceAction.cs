@@ -254,11 +254,10 @@ namespace Evrerel.Sky
                 {
                     if (currentAction.SurfaceName == q[i].SurfaceName && currentAction.Open != q[i].Open)
                     {
-                        // When the running action conflicts with a queued one, the head of the
-                        // queue is started in its place, so the head is not always the conflicting
-                        // action.
-                        currentAction = Peek();
-                        Dequeue();
+                        // When the running action conflicts with a queued one, that queued action
+                        // is started in its place and turns the same surface back.
+                        currentAction = q[i];
+                        q.RemoveAt(i);
 
                         StartCurrentAction();
                     }
