@@ -63,17 +63,17 @@ public class AndroidPermissions{
     }
 
     public delegate void PermissionResult(RequestCode permissionCode, Result resultCode);
-    private PermissionResult mb;
+    private PermissionResult permissionResultHandlers;
 
     public event PermissionResult onPermissionResult
     {
         add
         {
-            mb += value;
+            permissionResultHandlers += value;
         }
         remove
         {
-            mb -= value;
+            permissionResultHandlers -= value;
         }
     }
     
@@ -137,8 +137,8 @@ public class AndroidPermissions{
     /// </summary>
     public void OnPermissionRequest(RequestCode requestCode, Result resultCode)
     {
-        if (mb != null)
-            mb(requestCode, resultCode);
+        if (permissionResultHandlers != null)
+            permissionResultHandlers(requestCode, resultCode);
     }
 
 }
