@@ -11,14 +11,14 @@ using Evrerel.Interface;
 /// </summary>
 public class InfoCaptions : Control
 {
-    Vector3 o;
+    Vector3 captionOffset;
     List<Caption> sorted = new List<Caption>();
     List<Star> namedObjects;
     StarGraph starGraph;
     void Start()
     {
         // Lifts labels 12 design units from the star's projected point.
-        o = new Vector3(0, 12*PixelScale, 0);
+        captionOffset = new Vector3(0, 12*PixelScale, 0);
     }
     public void RecreateCaptions(StarGraph graph)
     {
@@ -63,7 +63,7 @@ public class InfoCaptions : Control
         foreach (Caption s in sorted)
         {
             Star obj = s.captionedObject as Star;
-            Vector3 center = (Vector3)CalculateCaptionCenter(obj) - o;
+            Vector3 center = (Vector3)CalculateCaptionCenter(obj) - captionOffset;
             s.captionedObject = obj;
             s.center = center;
             s.dstAlpha = 1f;
