@@ -11,7 +11,7 @@ public class TextureProvider : MonoBehaviour {
 	/// </summary>
 	public static TextureProvider Instance() {
 		
-		if ( null == instance && null == instance) {
+		if ( null == instance) {
 			
 			GameObject go = new GameObject("[Dispatcher]");
 			go.hideFlags = HideFlags.HideInHierarchy | HideFlags.HideInInspector | HideFlags.NotEditable;
