@@ -325,24 +325,22 @@ public static class GameObjectExtensions
 		
 		float left = cam.pixelWidth;
 		float right = 0;
-		float min_y = 0;
-		float max_y = cam.pixelHeight;
+		float top = 0;
+		float bottom = cam.pixelHeight;
 		
-		// Despite the names, min_y collects the largest screen y and max_y the smallest.
 		foreach (Vector2 corner in corners2D) {
 			left = Mathf.Min(left, corner.x);
 			right = Mathf.Max(right, corner.x);
-			min_y = Mathf.Max(min_y, corner.y);
-			max_y = Mathf.Min(max_y, corner.y);
+			top = Mathf.Max(top, corner.y);
+			bottom = Mathf.Min(bottom, corner.y);
 		}
 
 		left = Mathf.Clamp(left - border, 0, cam.pixelWidth);
-		min_y = Mathf.Clamp(min_y + border, 0, cam.pixelHeight);
+		top = Mathf.Clamp(top + border, 0, cam.pixelHeight);
 		right = Mathf.Clamp(right + border, 0, cam.pixelWidth);
-		max_y = Mathf.Clamp(max_y - border, 0, cam.pixelHeight);
+		bottom = Mathf.Clamp(bottom - border, 0, cam.pixelHeight);
 
-		Rect r = new Rect (left, max_y, right - left, min_y - max_y);
-		return r;
+		return new Rect (left, bottom, right - left, top - bottom);
 	}
 
 	public static void SetLayerRecursively(this GameObject gameObject, int layer) 
