@@ -109,7 +109,7 @@ public class AlertManager : Singleton<AlertManager>
 		if (prefab == null)
 			return null;
 		
-		Feature.Alert alert = (Instantiate(prefab.gameObject) as GameObject).GetComponent<Feature.Alert>();
+		Feature.Alert alert = Instantiate(prefab.gameObject).GetComponent<Feature.Alert>();
 		alert.transform.SetParent (_parentTransform, false);
 		alert.gameObject.SetActive (false);
 		UIUtils.ChangeStyleRecursively (alert.transform, Styles.Instance.ColorByKey, Styles.Instance.FontSizeByKey);
@@ -130,12 +130,12 @@ public class AlertManager : Singleton<AlertManager>
 		return ShowAlert (type, title, text, Localization.Localize ("OK"), null, onAlert);
 	}
 
-	void TryShowServerAlertHandler(string identifier, string title, string text, string okTitle, string cancelTitle, Action<string> who)
+	void TryShowServerAlertHandler(string identifier, string title, string text, string okTitle, string cancelTitle, Action<string> onAlert)
 	{
 		// A null predicate shows every server notice.
 		if (ShouldShowServerAlert == null || ShouldShowServerAlert(identifier))
 		{
-			ShowAlert("ServerNotification", title, text, okTitle, cancelTitle, who);
+			ShowAlert("ServerNotification", title, text, okTitle, cancelTitle, onAlert);
 		}
 	}
 	public bool IsAnyOpened
