@@ -23,7 +23,7 @@ namespace Evrerel.Interface.Feature {
 		}
 
 		protected override void Press(string who) {
-			var stars = who == "ok" ? value : 0;
+			var rating = who == "ok" ? value : 0;
 			value = 0;
 			var submit = OnSubmit;
 			var submitWithValue = OnSubmitWithValue;
@@ -33,10 +33,10 @@ namespace Evrerel.Interface.Feature {
 				Close();
 			}
 			if (submitWithValue != null) {
-				submitWithValue(stars);
+				submitWithValue(rating);
 			}
 			if (submit != null) {
-				submit(stars >= 4 ? RateNotificationCenter.UserActionType.Like : stars > 0 ? RateNotificationCenter.UserActionType.NoFeedback : RateNotificationCenter.UserActionType.Ignore);
+				submit(rating >= 4 ? RateNotificationCenter.UserActionType.Like : rating > 0 ? RateNotificationCenter.UserActionType.NoFeedback : RateNotificationCenter.UserActionType.Ignore);
 			}
 		}
 	}
