@@ -71,7 +71,7 @@ namespace Evrerel.Astronomy {
     }
 
     static double TDBminusTT(double jd) {
-      var g = (357.53 + 0.98560028 * (jd - 2451545.0)) * Math.PI / 180;
+      var g = (357.53 + 0.98560028 * (jd - AstroConstants.J2000)) * Math.PI / 180;
       return (0.001657 * Math.Sin(g) + 0.000014 * Math.Sin(2 * g)) / 86400;
     }
   }

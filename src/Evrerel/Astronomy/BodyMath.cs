@@ -16,7 +16,7 @@ namespace Evrerel.Astronomy {
       _orbitFrame = orbitFrame;
       orbitPeriod = _orbit.getPeriod();
       // The same scale factor is applied in GetPosition, so size and position share units.
-      orbitSize = _orbit.getBoundingRadius() * 0.0001569612305760477;
+      orbitSize = _orbit.getBoundingRadius() * AstroConstants.EarthRadiusKMInverse;
     }
 
     public BodyMath(Orbit orbit, RotationModel rotation, ReferenceFrame bodyFrame, IBodyMath parent) :
@@ -26,7 +26,7 @@ namespace Evrerel.Astronomy {
       this(orbit, rotation, new BodyMeanEquatorFrame(parent), new BodyMeanEquatorFrame(parent)) { }
 
     public override Vector3D GetPosition(double jd) {
-      Vector3D orbitPosition = _orbit.positionAtTime(jd) * 0.0001569612305760477;
+      Vector3D orbitPosition = _orbit.positionAtTime(jd) * AstroConstants.EarthRadiusKMInverse;
       QuaternionD orbitOrientation = _orbitFrame.getOrientation(jd);
       orbitPosition = QuaternionD.Conjugate(orbitOrientation) * orbitPosition;
       // Mirrors x to move from the right-handed orbit frame into the scene's axis convention.

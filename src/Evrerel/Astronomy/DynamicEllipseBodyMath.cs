@@ -22,7 +22,7 @@ namespace Evrerel.Astronomy {
       _work = new EllipticalOrbit(orbit);
       _orbitFrame = orbitFrame;
       // Period is not set here; OrbitPeriod reads the epoch table or the working orbit's period.
-      orbitSize = orbit.getBoundingRadius() * 0.0001569612305760477;
+      orbitSize = orbit.getBoundingRadius() * AstroConstants.EarthRadiusKMInverse;
     }
 
     public override Vector3D GetPosition(double jd) {
@@ -59,7 +59,7 @@ namespace Evrerel.Astronomy {
         i = Math.Min(i, _epoches.Count - 2);
         _work.period = _epoches[i + 1] - _epoches[i];
       }
-      Vector3D orbitPosition = _work.positionAtTime(jd) * 0.0001569612305760477;
+      Vector3D orbitPosition = _work.positionAtTime(jd) * AstroConstants.EarthRadiusKMInverse;
       QuaternionD orbitOrientation = _orbitFrame.getOrientation(jd);
       orbitPosition = QuaternionD.Conjugate(orbitOrientation) * orbitPosition;
       orbitPosition.x = -orbitPosition.x;
@@ -97,7 +97,7 @@ namespace Evrerel.Astronomy {
       double pericenter = GetPericenter != null ? GetPericenter(jd) : _work.pericenterDistance;
       double eccentricity = GetEccentricity != null ? GetEccentricity(jd) : _work.eccentricity;
       // Apoapsis distance, e.g. pericenter 1 and e = 0.5 gives 3; e ≥ 1 gives no valid value.
-      return pericenter * (1 + eccentricity) / (1 - eccentricity) * 0.0001569612305760477;
+      return pericenter * (1 + eccentricity) / (1 - eccentricity) * AstroConstants.EarthRadiusKMInverse;
     }
 
     public double CalculateDynamicPeriods(double fromJD, double toJD) {

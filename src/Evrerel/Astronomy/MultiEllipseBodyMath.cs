@@ -38,7 +38,7 @@ namespace Evrerel.Astronomy
 				
 				_orbits.Add(new EllipticalOrbit(AstroConstants.Pericenter(w, e), e, qx, qy, I, om, ma, jd, false));
 				// Only the first record sets orbitSize.
-				if (i == 0) orbitSize = w * 23481.065876628472;
+				if (i == 0) orbitSize = w * AstroConstants.AU;
 			}
 			
 			_bodyFrame = BodyMath.EclipticFrame;
@@ -51,7 +51,7 @@ namespace Evrerel.Astronomy
 		{
 			_orbits = ellipses;
 			// Same scale factor used for positions in GetPosition and OrbitSize.
-			orbitSize = _orbits[0].getBoundingRadius() * 0.0001569612305760477;
+			orbitSize = _orbits[0].getBoundingRadius() * AstroConstants.EarthRadiusKMInverse;
 			_rotation = rotation;
 			_bodyFrame = bodyFrame;
 			_orbitFrame = new BodyMeanEquatorFrame(parentOfOrbitFrame);
@@ -112,7 +112,7 @@ namespace Evrerel.Astronomy
 					pos *= blended / p;
 				}
 			}
-			pos = pos * 0.0001569612305760477;
+			pos = pos * AstroConstants.EarthRadiusKMInverse;
 			
 			QuaternionD orient = _orbitFrame.getOrientation(jd);
 			pos = QuaternionD.Conjugate(orient) * pos;
@@ -133,7 +133,7 @@ namespace Evrerel.Astronomy
 		
 		public override double OrbitSize(double jd)
 		{
-			return _orbits[OrbitIndex(jd)].getBoundingRadius() * 0.0001569612305760477;
+			return _orbits[OrbitIndex(jd)].getBoundingRadius() * AstroConstants.EarthRadiusKMInverse;
 		}
 		
 		/// <summary>

@@ -66,7 +66,7 @@ namespace Evrerel.Astronomy
                 new UniformRotationModel(
                     0.44400925916666667,
                     358.93f,
-                    2451545.0,
+                    AstroConstants.J2000,
                     28.052f,
                     169.528f
                 ),
@@ -79,7 +79,7 @@ namespace Evrerel.Astronomy
                 new UniformRotationModel(
                     0.7183333333333333,
                     331.13f,
-                    2451545.0,
+                    AstroConstants.J2000,
                     97.722f,
                     167.647f
                 ),
@@ -128,7 +128,7 @@ namespace Evrerel.Astronomy
                 new UniformRotationModel( 
                     0.41366470833333335,
                     334d,
-                    2451545.0,
+                    AstroConstants.J2000,
                     2.22f,
                     337.8f
                 ),
@@ -141,7 +141,7 @@ namespace Evrerel.Astronomy
                 new UniformRotationModel(
                     0.67125,
                     228.66f,
-                    2451545.0,
+                    AstroConstants.J2000,
                     28.03f,
                     49.24f
                 ),
@@ -265,7 +265,7 @@ namespace Evrerel.Astronomy
                 new PrecessingRotationModel(
                     5.0,
                     0.0,
-                    2451545.0,
+                    AstroConstants.J2000,
                     61.0,
                     145.0,
                     7.0127999999999995

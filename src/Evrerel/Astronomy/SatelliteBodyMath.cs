@@ -71,7 +71,7 @@ namespace Evrerel.Astronomy {
             Vector pos = posvel.Position;
             // 6371 km is the mean Earth radius, so positions come out in Earth radii; e.g. 7000 km
             // becomes about 1.099.
-            pos.Mul(1.0 / 6371.0);
+            pos.Mul(AstroConstants.EarthRadiusKMInverse);
             // Swaps axes and flips X and the original Y to go from the library's right-handed
             // frame to Unity's left-handed one; ReadVector in SplineBodyMath uses the same
             // mapping.
