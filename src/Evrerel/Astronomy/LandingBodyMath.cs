@@ -73,11 +73,11 @@ namespace Evrerel.Astronomy
 			sp = Vector3D.Cross(fromDir, landingAxis).normalized;
 			dh = 0;
 			// Same value as LaunchBodyMath.RAS, the preferred angle speed.
-			dx = 104.71975511965978;
+			dx = LaunchBodyMath.RAS;
 			angle = LaunchBodyMath.GetAngle(sp, lp, landingAxis, dx, finishJD - startJD);
 			
 			// Starts 3% above the landing altitude, matching LaunchBodyMath.RH.
-			h0 = landingLonLatAlt.z * 1.03;
+			h0 = landingLonLatAlt.z * LaunchBodyMath.RH;
 			h1 = landingLonLatAlt.z;
 			landingPos = lp * h1;
 			
