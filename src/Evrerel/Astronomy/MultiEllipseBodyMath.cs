@@ -29,16 +29,16 @@ namespace Evrerel.Astronomy
 				string s = lines[i];
 				double jd = Convert.ToDouble(s.Substring(0, 17), CultureInfo.InvariantCulture);
 				double e = Convert.ToDouble(s.Substring(51, 22), CultureInfo.InvariantCulture);
-				double qx = Convert.ToDouble(s.Substring(99, 22), CultureInfo.InvariantCulture);
-				double qy = Convert.ToDouble(s.Substring(123, 22), CultureInfo.InvariantCulture);
-				double I = Convert.ToDouble(s.Substring(147, 22), CultureInfo.InvariantCulture);
-				double om = Convert.ToDouble(s.Substring(219, 22), CultureInfo.InvariantCulture);
-				double w = Convert.ToDouble(s.Substring(267, 22), CultureInfo.InvariantCulture);
-				double ma = Convert.ToDouble(s.Substring(315, 22), CultureInfo.InvariantCulture);
+				double inclination = Convert.ToDouble(s.Substring(99, 22), CultureInfo.InvariantCulture);
+				double ascendingNode = Convert.ToDouble(s.Substring(123, 22), CultureInfo.InvariantCulture);
+				double argOfPericenter = Convert.ToDouble(s.Substring(147, 22), CultureInfo.InvariantCulture);
+				double meanAnomaly = Convert.ToDouble(s.Substring(219, 22), CultureInfo.InvariantCulture);
+				double semiMajorAxis = Convert.ToDouble(s.Substring(267, 22), CultureInfo.InvariantCulture);
+				double period = Convert.ToDouble(s.Substring(315, 22), CultureInfo.InvariantCulture);
 				
-				_orbits.Add(new EllipticalOrbit(AstroConstants.Pericenter(w, e), e, qx, qy, I, om, ma, jd, false));
+				_orbits.Add(new EllipticalOrbit(AstroConstants.Pericenter(semiMajorAxis, e), e, inclination, ascendingNode, argOfPericenter, meanAnomaly, period, jd, false));
 				// Only the first record sets orbitSize.
-				if (i == 0) orbitSize = w * AstroConstants.AU;
+				if (i == 0) orbitSize = semiMajorAxis * AstroConstants.AU;
 			}
 			
 			_bodyFrame = BodyMath.EclipticFrame;
