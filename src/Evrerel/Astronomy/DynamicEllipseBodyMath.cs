@@ -105,7 +105,7 @@ namespace Evrerel.Astronomy {
       _epoches.Add(fromJD);
       double eccentricity = GetEccentricity != null ? GetEccentricity(fromJD) : _work.eccentricity;
       double pericenter = GetPericenter != null ? GetPericenter(fromJD) : _work.pericenterDistance;
-      double originalRappelArbeit = pericenter / (1 - eccentricity);
+      double originalSma = pericenter / (1 - eccentricity);
 
       double JD = fromJD;
       while (JD < toJD) {
@@ -114,7 +114,7 @@ namespace Evrerel.Astronomy {
         double sma = pericenter / (1 - eccentricity);
         // Kepler's third law: period scales with the semi-major axis to the 1.5 power, relative to
         // the axis at fromJD.
-        double next = _work.period * Math.Pow(sma / originalRappelArbeit, 1.5);
+        double next = _work.period * Math.Pow(sma / originalSma, 1.5);
         // A final remainder shorter than half a period is not split into its own epoch; the
         // returned JD is the last epoch reached.
         if (toJD - JD < next / 2) {

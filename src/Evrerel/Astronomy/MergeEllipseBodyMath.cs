@@ -93,23 +93,23 @@ namespace Evrerel.Astronomy
 			// uses the radius spline.
 			if (next is SatelliteBodyMath && (next as SatelliteBodyMath).Eccentricity > 0.01) {
 				double nextEcc = (next as SatelliteBodyMath).Eccentricity;
-				double nextParent = next.OrbitSize(finishJD);
+				double nextOrbitSize = next.OrbitSize(finishJD);
 				
 				// Parent must be in focus, and the distance to it at the finish is h2.
 				// From this find the position on the target orbit relative to its center.
 				
-				double nextCosFi = (nextParent * (1 - nextEcc * nextEcc) / h2 - 1) / nextEcc;
+				double nextCosFi = (nextOrbitSize * (1 - nextEcc * nextEcc) / h2 - 1) / nextEcc;
 				// h2 is not reachable on that ellipse, so size and angle are taken again from the
 				// opposite side of the orbit half a period later.
 				if (Math.Abs(nextCosFi) > 1) {
 					Vector3D nextC = next.GetPosition(finishJD + nextOrbitPeriod / 2.0);
 					double dd = nextC.magnitude;
 					nextCosFi = (2 / (h2 / dd + 1) - 1) / nextEcc;
-					nextParent = h2 * (1 + nextEcc * nextCosFi) / (1 - nextEcc * nextEcc);
+					nextOrbitSize = h2 * (1 + nextEcc * nextCosFi) / (1 - nextEcc * nextEcc);
 				}
 				if (Math.Abs(nextCosFi) <= 1) {
 					E = nextEcc;
-					A = nextParent;
+					A = nextOrbitSize;
 					// Using A as foci and h to reach orbit we now get the target point relative to orbit center.
 					Fi = Math.Acos(nextCosFi);
 					// A falling radius means the body is past apoapsis, so the anomaly is
@@ -200,12 +200,11 @@ namespace Evrerel.Astronomy
 			double corT = Math.Cos(Math.PI * (1 - time / dt)) * 0.5 + 0.5;
 			QuaternionD axcorr = QuaternionD.Slerp(QuaternionD.identity, axisCorr, corT); // p1 -> X correction
 			
-			// Despite the names, p1corr is the rotated axis and paxis the rotated start direction.
-			Vector3D p1corr = axcorr * n1; // Rotate orbital axis to match target axis
-			Vector3D paxis = axcorr * p1; // Rotate orbital direction to match target direction
+			Vector3D axis = axcorr * n1; // Rotate orbital axis to match target axis
+			Vector3D direction = axcorr * p1; // Rotate orbital direction to match target direction
 			
 			// Rotate the position direction by the arc angle around the orbital axis
-			return QuaternionD.AngleAxis(angle, p1corr) * paxis * h;
+			return QuaternionD.AngleAxis(angle, axis) * direction * h;
 		}
 		
 		public override double OrbitPeriod (double jd)

@@ -35,12 +35,12 @@ namespace Evrerel.Astronomy
             // components each; the last two doubles in the file are read as a total angle and the
             // orbit size.
             var raw = Utils.LoadBinaryFromStreamingAssets(Path.Combine(UnityEngine.Application.streamingAssetsPath, path));
-            var json = new double[raw.Length / 8];
-            Buffer.BlockCopy(raw, 0, json, 0, raw.Length);
+            var data = new double[raw.Length / 8];
+            Buffer.BlockCopy(raw, 0, data, 0, raw.Length);
 
             // Any trailing values that do not fill a whole record are left out by the integer
             // division.
-            var size = json.Length / (3*4+2);
+            var size = data.Length / (3*4+2);
             JD = new double[size];
             periods = new double[size];
             A = new Vector3D[size];
@@ -50,18 +50,18 @@ namespace Evrerel.Astronomy
 
             for(int i = 0; i != size; i++) {
                 var idx = (3 * 4 + 2) * i;
-                JD[i] = json[idx++];
-                periods[i] = json[idx++];
+                JD[i] = data[idx++];
+                periods[i] = data[idx++];
 
-                A[i] = ReadVector(json, ref idx);
-                B[i] = ReadVector(json, ref idx);
-                S[i] = ReadVector(json, ref idx);
-                X[i] = ReadVector(json, ref idx);
+                A[i] = ReadVector(data, ref idx);
+                B[i] = ReadVector(data, ref idx);
+                S[i] = ReadVector(data, ref idx);
+                X[i] = ReadVector(data, ref idx);
             }
             // Period = 2π × covered time span / total swept angle; e.g. 100 days spanning 4π gives
             // 50 days.
-            orbitPeriod = (2*Math.PI) * (JD[JD.Length - 1] - JD[0]) / json[json.Length - 2];
-            orbitSize = json[json.Length - 1];
+            orbitPeriod = (2*Math.PI) * (JD[JD.Length - 1] - JD[0]) / data[data.Length - 2];
+            orbitSize = data[data.Length - 1];
             curvature = 10000.0;
 
             minValidDate = JD[0];
@@ -84,7 +84,7 @@ namespace Evrerel.Astronomy
             periods = new double[splinesCount];
             A = new Vector3D[splinesCount];
             B = new Vector3D[splinesCount];
-            double orbitPeriodSum = 0;
+            double angleSum = 0;
             double orbitSize = X[0].magnitude;
             for (int i = 0; i != splinesCount - 1; i++) {
                 var deltaJD = JD[i + 1] - JD[i];
@@ -98,12 +98,12 @@ namespace Evrerel.Astronomy
                 // Variant average angular speed
                 periods[i] = Math.PI * 2.0 * deltaJD / Math.Max(0.01, angles);
 
-                orbitPeriodSum += angles;
+                angleSum += angles;
                 orbitSize = Math.Max(orbitSize, X[i + 1].magnitude);
             }
             this.orbitSize = orbitSize;
 
-            this.orbitPeriod = (2 * Math.PI) * (JD[JD.Length - 1] - JD[0]) / orbitPeriodSum;
+            this.orbitPeriod = (2 * Math.PI) * (JD[JD.Length - 1] - JD[0]) / angleSum;
             periods[splinesCount - 1] = this.orbitPeriod;
 
             curvature = 10000.0;
