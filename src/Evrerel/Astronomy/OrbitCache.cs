@@ -82,7 +82,7 @@ public class OrbitCache
 		if (_isRegular)
 			_spline.Step = orbitPeriodForStep / SEGMENTS;
 		else
-			_spline.Step = (double)_accuracy * (orbitPeriodForStep > MAX_ORBIT_PERIOD ? MAX_ORBIT_PERIOD : orbitPeriodForStep) / 16;
+			_spline.Step = _accuracy * (orbitPeriodForStep > MAX_ORBIT_PERIOD ? MAX_ORBIT_PERIOD : orbitPeriodForStep) / 16;
 		
 		const double TOLERANCE = 1e-3;
 		// The spline tolerance scales with accuracy: 1e-3 at accuracy 1.
