@@ -85,7 +85,7 @@ public class SurfaceTests {
     body.EnableSurface("HD", true);
     SolarScene.Frames(2);
     var hd = body.GetSurface("HD");
-    var tiles = hd.GetComponentInChildren<Obj6>();
+    var tiles = hd.GetComponentInChildren<HiResPlanet>();
     Assert.Equal("Earth", tiles.planetName);
     Assert.Equal(2, tiles.layers.Count);
     var owner = body.GetSurface("BumpCloud");

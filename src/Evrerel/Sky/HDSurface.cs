@@ -12,7 +12,7 @@ namespace Evrerel.Sky {
         public BaseSurface owner;
 		public CloudsSurface ownerCloudsSurface;
         public SolidSurface ownerSolidSurface;
-        Obj6 _hdSurfaceImpl;
+        HiResPlanet _hdSurfaceImpl;
         int _cloudsLayer;
 
         UnityEngine.Matrix4x4 mvp_cloud = UnityEngine.Matrix4x4.zero;
@@ -48,9 +48,9 @@ namespace Evrerel.Sky {
         void Start()
         {
             UnityEngine.GameObject child = new UnityEngine.GameObject();
-            child.name = "Obj6";
+            child.name = "HiResPlanet";
             child.transform.parent = this.transform;
-            _hdSurfaceImpl = child.AddComponent<Obj6>();
+            _hdSurfaceImpl = child.AddComponent<HiResPlanet>();
             int minLod = 4;
             int queueIndex = 5;
 

@@ -8,7 +8,7 @@ namespace Evrerel.Sky.HiRes {
 	/// layer with the layer's material, and the values set on them, and draws nothing; with no
 	/// tiles to stream it is ready once initialised.
 	/// </summary>
-	public class Obj6 : MonoBehaviour {
+	public class HiResPlanet : MonoBehaviour {
 		public List<GameObject> layers = new List<GameObject>();
 		public bool hasCamera;
 		public bool ShouldRender;
