@@ -7,6 +7,7 @@ using PathologicalGames;
 using UnityEngine;
 using Evrerel.Assets;
 using Evrerel.Astrodynamics;
+using Evrerel.Astronomy;
 using Evrerel.MathLib;
 using Evrerel.Sky;
 using Evrerel.Unity.Environment;
@@ -144,7 +145,7 @@ namespace Evrerel.Sky
             // 2. Calculate Pm and Lm depending on M
             // 3. Coma diameter Dk is Dk0*(1-10^-2*r)*(1-10^-r) and tail length Lk is Lk0*(1-10^-4*r)*(1-10^-2*r)
 
-            float R = (float)(distance / 23481.065876628472); // AU
+            float R = (float)(distance / AstroConstants.AU); // AU
 
             // Calculate absolute magnitude
             float M = absMagnitude + slope * Mathf.Log10(R); // R in AU

@@ -97,8 +97,8 @@ namespace Evrerel.Sky
                 case ("ELEV"):
                 {
                     // Distance from the parent's centre minus the parent's radius gives altitude.
-                    // Dividing by 0.0001569612305760477 converts the position units to km.
-                    return FormatUtils.FormatKM((baseObject.GetEclipticPosition(JD).magnitude-this.baseObject.Parent(JD).Radius)/0.0001569612305760477);
+                    // Dividing by EarthRadiusKMInverse converts the position units to km.
+                    return FormatUtils.FormatKM((baseObject.GetEclipticPosition(JD).magnitude-this.baseObject.Parent(JD).Radius)/AstroConstants.EarthRadiusKMInverse);
                 }
                 default:
                 {
