@@ -103,7 +103,7 @@ namespace Evrerel.Sky
                 // Scaling tail system in order to account for universal HFOV calculations, which are wrong
                 // for spherical lens. We need universal HFOV for correct calcuations of horizontal dependencies
                 // Dividing sine of current FOV by sine of 180 degree FOV gives scale factor between 0 and 1
-                maxHeight *= Mathf.Sin((float)(SkyCoreBase.Viewer.UniversalFieldOfView * Mathf.Deg2Rad)) / Mathf.Sin(SkyCoreBase.Viewer.MaxFOV * Mathf.Deg2Rad);
+                maxHeight *= Mathf.Sin(SkyCoreBase.Viewer.UniversalFieldOfView * Mathf.Deg2Rad) / Mathf.Sin(SkyCoreBase.Viewer.MaxFOV * Mathf.Deg2Rad);
 
                 // Within the last 20% before the cutoff (fadeDistanceKoef 0.8) the tail shrinks
                 // linearly to zero length instead of popping out.

@@ -66,9 +66,9 @@ namespace Evrerel.Sky
             var q2 = QuaternionD.LookRotation(constellation.imageDirection) * Vector3D.forward;
             var np = SkyCoreBase.NavigatorPosition;
             var tp1 = q1 * Constellation.MagicDistance + np;
-            var rot1 = Quaternion.AngleAxis((float)constellation.angle, (Vector3)constellation.direction) *
+            var rot1 = Quaternion.AngleAxis(constellation.angle, (Vector3)constellation.direction) *
                             Quaternion.LookRotation((Vector3)constellation.direction);
-            var rot2 = Quaternion.AngleAxis((float)constellation.angle, (Vector3)constellation.imageDirection) *
+            var rot2 = Quaternion.AngleAxis(constellation.angle, (Vector3)constellation.imageDirection) *
                             Quaternion.LookRotation((Vector3)constellation.imageDirection);
             transform.localPosition = (Vector3)tp1;
             transform.localRotation = rot1;
