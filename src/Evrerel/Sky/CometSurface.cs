@@ -86,8 +86,8 @@ namespace Evrerel.Sky
 
                 // Half-width is the coma diameter or 2.5% of the tail length, whichever is larger;
                 // the height subtracts the sagitta-like term w²/(4L).
-                float sqrt = Mathf.Max(comaDiameter, 0.025f * tailLength);
-                float maxHeight = tailLength - sqrt * sqrt / (4 * tailLength);
+                float halfWidth = Mathf.Max(comaDiameter, 0.025f * tailLength);
+                float maxHeight = tailLength - halfWidth * halfWidth / (4 * tailLength);
 
                 Vector3D pos = solarObject.position;
                 Vector3D pDir = p.normalized;

@@ -153,7 +153,7 @@ namespace Evrerel.Sky {
         protected override void UpdateMaterial() {
             // The selected object uses its minimum allowed size so shading does not change while
             // it is focused.
-            double currentDist = SkyCoreBase.SelectedObject == solarObject ? solarObject.MinAllowablePixelSize : SkyCoreBase.Viewer.PixelSize(solarObject);
+            double pixelSize = SkyCoreBase.SelectedObject == solarObject ? solarObject.MinAllowablePixelSize : SkyCoreBase.Viewer.PixelSize(solarObject);
 
             UnityEngine.Color color = mainColor;
             color.a *= opacity;
@@ -175,7 +175,7 @@ namespace Evrerel.Sky {
                 var locallightDir = r.gameObject.transform.InverseTransformDirection(lightDirWS);
 
                 foreach (var m in r.sharedMaterials) {
-                    m.SetFloat("_Scale", (float)currentDist / UnityEngine.Screen.height);
+                    m.SetFloat("_Scale", (float)pixelSize / UnityEngine.Screen.height);
                     m.SetColor("_Color", color);
                     m.SetVector("_LightDir", locallightDir);
                 }

@@ -40,8 +40,8 @@ namespace Evrerel.Sky
 
             // Removing Target.y * Target from up leaves up's component tangent to the surface. Its
             // negation gives the launch axis.
-            Vector3D zero = Vector3D.up - Target * Target.y;
-            LaunchAxis = r * (-zero.normalized);
+            Vector3D tangentUp = Vector3D.up - Target * Target.y;
+            LaunchAxis = r * (-tangentUp.normalized);
         }
 
         public override string GetFiguresKind()
