@@ -178,7 +178,7 @@ namespace Evrerel.Sky
             // 2.67.
             double screenFactor = 1.5 * Math.Max(Screen.width, Screen.height) / Math.Min(Screen.width, Screen.height);
             // Four times the angular half-size of the scaled radius, in degrees.
-            return 4 * Math.Atan2(screenFactor * SurfaceRadius, Vector3D.Distance(position, from)) * (180 / Math.PI);
+            return 4 * Math.Atan2(screenFactor * SurfaceRadius, Vector3D.Distance(position, from)) * MathEx.Rad2Deg;
         }
 
         public override string tag { get { return "Santa"; } }

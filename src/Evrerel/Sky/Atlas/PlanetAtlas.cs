@@ -78,7 +78,7 @@ namespace Evrerel.Sky.Atlas
                 }
                 // planetRadius is taken to be in Earth radii, so multiplying by 6371 gives
                 // kilometres.
-                UpdateLabelSize((float)(planetRadius * 6371d));
+                UpdateLabelSize((float)(planetRadius * Astronomy.AstroConstants.EarthRadiusKM));
             }
             catch (System.IO.FileLoadException e)
             {
