@@ -44,10 +44,9 @@ namespace Evrerel.Sky
             get 
             {
                 double distance = (satelliteObject.position - SkyCoreBase.Viewer.Position).magnitude;
-                // Despite its name this is the tangent of half the field of view, not an angle.
-                double radians = Math.Tan(SkyCoreBase.Viewer.TargetFov(satelliteObject) / 2 * (Math.PI / 180));
+                double tanHalfFov = Math.Tan(SkyCoreBase.Viewer.TargetFov(satelliteObject) / 2 * MathEx.Deg2Rad);
 
-                return SkyUtils.PixelSizeByRadius(SkyCoreBase.Viewer.Height, radians, satelliteObject.SurfaceRadius, distance);
+                return SkyUtils.PixelSizeByRadius(SkyCoreBase.Viewer.Height, tanHalfFov, satelliteObject.SurfaceRadius, distance);
             }
         }
        
@@ -91,7 +90,7 @@ namespace Evrerel.Sky
 
            
             //загруженная модель и все вложенные объекты должны обнуляться
-            prefabLoader.lodGameObject.transform.UpdateTransformRecursively(new Action<Transform>(x => { x.rotation = Quaternion.identity; }));
+            prefabLoader.lodGameObject.transform.UpdateTransformRecursively(x => { x.rotation = Quaternion.identity; });
 
             //обновим трансформации
             UpdateTransformation();
@@ -109,10 +108,10 @@ namespace Evrerel.Sky
 
             Vector3 invertLight = transform.InverseTransformDirection((Vector3)light);
 
-            prefabLoader.lodGameObject.transform.UpdateMaterialRecursively(new Action<Material>(x => 
+            prefabLoader.lodGameObject.transform.UpdateMaterialRecursively(x => 
             {
                 x.SetVector("_LightDir", invertLight);
-            }));
+            });
 
             UpdateColor(this.color);
         }
@@ -126,10 +125,10 @@ namespace Evrerel.Sky
             if (!prefabLoader.IsReady)
                 return;
 
-            prefabLoader.lodGameObject.transform.UpdateMaterialRecursively(new Action<Material>(x => 
+            prefabLoader.lodGameObject.transform.UpdateMaterialRecursively(x => 
             { 
                 x.SetColor("_Color", color); 
-            }));
+            });
 		}
 
         public override bool IsReady { get { return prefabLoader.IsReady; } }
