@@ -53,9 +53,7 @@ namespace Evrerel.Sky {
 			if (a.priorityString == null) a.UpdateDerivedFields();
 			if (b.priorityString == null) b.UpdateDerivedFields();
 
-			int r = string.Compare(a.priorityString, b.priorityString);
-			
-			return r;			
+			return string.Compare(a.priorityString, b.priorityString);
 		}
 
 		/// <summary>
@@ -110,7 +108,7 @@ namespace Evrerel.Sky {
 			get {
 				// Brighter stars get a larger index: magnitude 0 gives 50, clamped to 32;
 				// magnitude 5 gives 5; magnitude 10 gives 0.5, raised to 2.
-				return Mathf.Clamp(Mathf.Pow(10, -(float)this.magnitude / 5f) * 50, 2, 32);
+				return Mathf.Clamp(Mathf.Pow(10, -this.magnitude / 5f) * 50, 2, 32);
 			}
 		}
 

@@ -208,8 +208,7 @@ namespace Evrerel.Sky
                 {
                     // Column is color/4 and row is counted from the top: for color 5 the u range
                     // is 0.5..1 and the v range is 0.5..0.75.
-                    var tempUV = new Vector2(0.50f * (uvTemplate[i].x + color / 4), 0.25f * (uvTemplate[i].y + 3 - color % 4));
-                    uvs[i] = tempUV;
+                    uvs[i] = new Vector2(0.50f * (uvTemplate[i].x + color / 4), 0.25f * (uvTemplate[i].y + 3 - color % 4));
                     normals[i] = normalsTemplate[i] * bound;
                 }
 
