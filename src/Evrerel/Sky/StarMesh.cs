@@ -86,11 +86,11 @@ namespace Evrerel.Sky
 
 			// The shader gets the integer and fractional parts separately, e.g. 6.4 is sent as 6
 			// and 0.4.
-			float time1 = Mathf.Floor(time);
-			float time2 = time - time1;
+			float intTime = Mathf.Floor(time);
+			float fracTime = time - intTime;
 
-			meshRenderer.material.SetFloat("_IntTime", time1);
-			meshRenderer.material.SetFloat("_FracTime", time2);
+			meshRenderer.material.SetFloat("_IntTime", intTime);
+			meshRenderer.material.SetFloat("_FracTime", fracTime);
 
             if (SetAdditionalParams != null)
             {

@@ -84,9 +84,9 @@ namespace Evrerel.Sky {
         protected void UpdateShadowIntensity(BaseSolarObject obj, Vector3D observer) {
             double tan = SkyCoreBase.Viewer.UniversalTan;
             double distance = Vector3D.Distance(observer, obj.GetPosition(TimeManager.Instance.JD, SkyCoreBase.NavigatorCenter));
-            double currentDist = SkyUtils.PixelSizeByRadius(InfoState.InfoScreenGap, tan, obj.Radius, distance);
+            double pixelSize = SkyUtils.PixelSizeByRadius(InfoState.InfoScreenGap, tan, obj.Radius, distance);
             double magicFactor = BaseSurface.MagicMissionDistance;
-            _shadow = (float)(0.2 + 0.3 * MathEx.clamp((currentDist - 1) / (magicFactor - 1), 0, 1));
+            _shadow = (float)(0.2 + 0.3 * MathEx.clamp((pixelSize - 1) / (magicFactor - 1), 0, 1));
             UpdateShadowIntensity(_shadow);
         }
 

@@ -175,8 +175,8 @@ namespace Evrerel.Sky.Atlas
             for (int i = 0; i < textLength; i++)
             {
                 // A glyph that cannot be found keeps its old UVs.
-                bool b = textGUIStyle.font.GetCharacterInfo(text[i], out cInfo, fontSize);
-                if (b)
+                bool hasGlyph = textGUIStyle.font.GetCharacterInfo(text[i], out cInfo, fontSize);
+                if (hasGlyph)
                 {
                     uv[i * 4 + 0] = cInfo.uvTopLeft;
                     uv[i * 4 + 1] = cInfo.uvBottomLeft;
@@ -235,8 +235,8 @@ namespace Evrerel.Sky.Atlas
             for (int i = 0; i < text.Length; i++)
             {
                 cursorPixelPosition = textGUIStyle.GetCursorPixelPosition(r, myContent, i);
-                bool b = textGUIStyle.font.GetCharacterInfo(text[i], out cInfo, textGUIStyle.fontSize);
-                if (b)
+                bool hasGlyph = textGUIStyle.font.GetCharacterInfo(text[i], out cInfo, textGUIStyle.fontSize);
+                if (hasGlyph)
                 {
                     // GUI Y runs downward, so Y is negated. The height is negative, so the quad
                     // runs from the glyph's top down to its baseline-relative bottom.
