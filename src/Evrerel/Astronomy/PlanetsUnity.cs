@@ -174,7 +174,7 @@ namespace Evrerel.Astronomy
 
         static MarsMoons() {
             // Named arguments name each of the many doubles of EllipticalOrbit; the angles are in
-            // degrees, and inRadians: false has them converted to radians.
+            // degrees, and inDegrees: false has them converted to radians.
             phobos = new BodyMath(
                 new EllipticalOrbit(
                     orbit: 9235.604280000001,
@@ -185,7 +185,7 @@ namespace Evrerel.Astronomy
                     meanAnomaly: 271.138,
                     period: 0.31891023,
                     epoch: 2455198.0f,
-                    inRadians: false),
+                    inDegrees: false),
                 new IAUPhobosRotationModel(),
                 BodyMath.EquatorFrame,
                 PrimaryPlanets.mars
@@ -204,7 +204,7 @@ namespace Evrerel.Astronomy
                     meanAnomaly: 158.554,
                     period: 1.2624407,
                     epoch: 2455198.0f,
-                    inRadians: false),
+                    inDegrees: false),
                 new IAUDeimosRotationModel(),
                 BodyMath.EquatorFrame,
                 PrimaryPlanets.mars
@@ -379,7 +379,7 @@ namespace Evrerel.Astronomy
                     meanAnomaly: 315.726316,
                     period: 5.8768541,
                     epoch: 2447763.50f,
-                    inRadians: false),
+                    inDegrees: false),
                 new UniformRotationModel(
                     5.8768541,
                     77.41f,
@@ -399,7 +399,7 @@ namespace Evrerel.Astronomy
                     meanAnomaly: 157.543,
                     period: 0.554654,
                     epoch: 2451545.0f,
-                    inRadians: false),
+                    inDegrees: false),
                 new UniformRotationModel(
                     0.554654,
                     179.41f,
@@ -419,7 +419,7 @@ namespace Evrerel.Astronomy
                     meanAnomaly: 213.916,
                     period: 1.122315,
                     epoch: 2450085.50f,
-                    inRadians: false),
+                    inDegrees: false),
                 new UniformRotationModel(
                     1.122315,
                     93.38f,
@@ -440,7 +440,7 @@ namespace Evrerel.Astronomy
                     meanAnomaly: 36.056,
                     period: 360.13619,
                     epoch: 2447763.50f,
-                    inRadians: false),
+                    inDegrees: false),
                 new UniformRotationModel(
                     0.48,
                     0,
@@ -473,7 +473,7 @@ namespace Evrerel.Astronomy
                     meanAnomaly: -483.0139,
                     period: 6.387206,
                     epoch: 2452600.5f,
-                    inRadians: false),
+                    inDegrees: false),
                 new UniformRotationModel(
                     6.387206 ,
                     320.75,
@@ -494,7 +494,7 @@ namespace Evrerel.Astronomy
                     meanAnomaly: -123.0139,
                     period: 6.387206,
                     epoch: 2452600.5f,
-                    inRadians: false),
+                    inDegrees: false),
                 new UniformRotationModel(
                     6.387206 ,
                     140.39999389648438,

@@ -21,11 +21,11 @@ namespace Evrerel.Astronomy.Planets.Celestia {
     public QuaternionD orbitPlaneRotation;
 
     /// <summary>
-    /// With inRadians false the angles are taken as degrees and converted to radians; with true
-    /// they are taken as radians, as given.
+    /// The angles are given in degrees; inDegrees: false has them converted to radians, true
+    /// keeps them as given.
     /// </summary>
-    public EllipticalOrbit(double orbit, double eccentricity, double inclination, double ascendingNode, double argOfPericenter, double meanAnomaly, double period, double epoch, bool inRadians) {
-      var k = inRadians ? 1 : MathEx.Deg2Rad;
+    public EllipticalOrbit(double orbit, double eccentricity, double inclination, double ascendingNode, double argOfPericenter, double meanAnomaly, double period, double epoch, bool inDegrees) {
+      var k = inDegrees ? 1 : MathEx.Deg2Rad;
       pericenterDistance = orbit;
       this.eccentricity = eccentricity;
       this.inclination = inclination * k;
