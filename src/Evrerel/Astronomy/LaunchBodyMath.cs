@@ -46,15 +46,15 @@ namespace Evrerel.Astronomy
 				launchAxis = -(up - lp * Vector3D.Dot(up, lp)).normalized;
 			}
 			else {
-				double si = Math.Sin(launchInclination * MathEx.DEG2RAD);
-				double sl = Math.Sin(launchLonLatAlt.y * MathEx.DEG2RAD);
+				double si = Math.Sin(launchInclination * MathEx.Deg2Rad);
+				double sl = Math.Sin(launchLonLatAlt.y * MathEx.Deg2Rad);
 				
 				// Requires |sl| <= |si|, which the branch above guarantees; otherwise Acos returns
 				// NaN.
 				double ha = Math.Acos(sl / si);
-				double obliq_true = 1.5707963267948966 - Math.Atan2(Math.Cos(ha) * Math.Cos(launchInclination * MathEx.DEG2RAD), Math.Sin(ha));
+				double obliq_true = 1.5707963267948966 - Math.Atan2(Math.Cos(ha) * Math.Cos(launchInclination * MathEx.Deg2Rad), Math.Sin(ha));
 				
-				Vector3D inclinedPoint = MathEx.LonLatDegToDecart(launchLonLatAlt.x + obliq_true * MathEx.RAD2DEG, launchInclination);
+				Vector3D inclinedPoint = MathEx.LonLatDegToDecart(launchLonLatAlt.x + obliq_true * MathEx.Rad2Deg, launchInclination);
 				inclinedPoint = localRotation * inclinedPoint;
 				launchAxis = -(up - inclinedPoint * Vector3D.Dot(up, inclinedPoint)).normalized;
 			}

@@ -9,9 +9,7 @@ namespace Evrerel.MathLib {
 
     public const double
       Deg2Rad = Math.PI / 180,
-      DEG2RAD = Deg2Rad,
-      Rad2Deg = 180 / Math.PI,
-      RAD2DEG = Rad2Deg;
+      Rad2Deg = 180 / Math.PI;
 
     /// <summary>
     /// Unit vector of a surface point, longitude east-positive, in the mirrored body axes with y
