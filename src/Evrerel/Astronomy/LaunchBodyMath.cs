@@ -302,7 +302,7 @@ namespace Evrerel.Astronomy
 			QuaternionD spin = body.GetSpin(jd);
 			
 			// Converts the right-handed body orientation into Unity's left-handed frame.
-			return QuaternionD.Rh2Lh2(QuaternionD.Conjugate(spin * equator));
+			return QuaternionD.Rh2Lh(QuaternionD.Conjugate(spin * equator));
 		}
 	}
 }

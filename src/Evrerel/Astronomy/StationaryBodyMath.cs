@@ -45,8 +45,8 @@ namespace Evrerel.Astronomy {
             var phase = parent.GetEquatorOrientation(jd);
             var spin = parent.GetSpin(jd);
             // The inverse of spin times phase turns the body-fixed point into the parent-centred
-            // frame; Rh2Lh2 converts it for Unity's left-handed axes.
-            var rotateInv = QuaternionD.Rh2Lh2(QuaternionD.Conjugate(spin * phase));
+            // frame; Rh2Lh converts it for Unity's left-handed axes.
+            var rotateInv = QuaternionD.Rh2Lh(QuaternionD.Conjugate(spin * phase));
             return rotateInv * originalPosition;
         }
     }

@@ -41,10 +41,6 @@ namespace Evrerel.MathLib {
       return new QuaternionD(q.x, -q.y, -q.z, q.w);
     }
 
-    public static QuaternionD Rh2Lh2(QuaternionD q) {
-      return Rh2Lh(q);
-    }
-
     /// <summary>
     /// The shortest rotation that turns the direction of from into the direction of to.
     /// </summary>
