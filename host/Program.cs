@@ -99,7 +99,7 @@ public static class Program {
 			Console.WriteLine("no button " + name);
 			return;
 		}
-		var point = button.get_position();
+		var point = button.GetPosition();
 		Touch(point, TouchPhase.Began);
 		Touch(point, TouchPhase.Ended);
 		Run(1.5f);

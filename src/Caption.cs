@@ -73,9 +73,9 @@ public class Caption : SpriteText
         float w = PixelScale*BORDER;
         float h, wt;
         Rect rt;
-        wt = get_size().x;
-        h = get_size().y;
-        rt = new Rect(get_position().x - wt*0.5f - w, get_position().y - h*0.5f - w, wt + w*2, h + w*2);
+        wt = GetSize().x;
+        h = GetSize().y;
+        rt = new Rect(GetPosition().x - wt*0.5f - w, GetPosition().y - h*0.5f - w, wt + w*2, h + w*2);
         if (rt.Contains(pos))
         {
             Debug.Log(Text + " hit");

@@ -44,7 +44,7 @@ namespace Evrerel.Interface
         internal bool Contains(Vector2 point)
         {
             Vector2 half = size/2;
-            Vector2 center = get_position();
+            Vector2 center = GetPosition();
             return new Rect(center.x - half.x, center.y - half.y, size.x, size.y).Contains(point);
         }
 

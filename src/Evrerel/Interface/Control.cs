@@ -124,7 +124,7 @@ namespace Evrerel.Interface
         {
         }
 
-        public Vector2 get_size()
+        public Vector2 GetSize()
         {
             return size;
         }
@@ -132,9 +132,9 @@ namespace Evrerel.Interface
         /// <summary>
         /// The centre in screen pixels, from the bottom-left corner, as touches are given.
         /// </summary>
-        public Vector2 get_position()
+        public Vector2 GetPosition()
         {
-            Vector2 origin = layoutParent != null ? layoutParent.get_position() : new Vector2(Screen.width, Screen.height)/2;
+            Vector2 origin = layoutParent != null ? layoutParent.GetPosition() : new Vector2(Screen.width, Screen.height)/2;
             return origin + position;
         }
 
