@@ -12,7 +12,7 @@ public class EllipseAndLagrangeTests {
   public void DynamicEllipseTakesItsElementsFromTheDelegates() {
     var orbit = new EllipticalOrbit(7000, 0.1, 0, 0, 0, 0, 0.1, JD, false);
     var dynamic = new DynamicEllipseBodyMath(orbit, BodyMath.EclipticFrame);
-    var p = orbit.positionAtTime(JD + 0.03) * AstroConstants.kAU;
+    var p = orbit.positionAtTime(JD + 0.03) * AstroConstants.EarthRadiusKMInverse;
     Assert.Equal(new Vector3D(-p.x, p.y, p.z), dynamic.GetPosition(JD + 0.03));
 
     dynamic.GetInclination = jd => Math.PI / 2;
@@ -22,7 +22,7 @@ public class EllipseAndLagrangeTests {
     // The pericentre rises 1000 km a day: each new epoch restarts the orbit at its pericentre,
     // and the periods lengthen by Kepler's third law.
     dynamic.GetPericenter = jd => 7000 + (jd - JD) * 1000;
-    Assert.Equal(8000 * 1.1 / 0.9 * AstroConstants.kAU, dynamic.OrbitSize(JD + 1), 12);
+    Assert.Equal(8000 * 1.1 / 0.9 * AstroConstants.EarthRadiusKMInverse, dynamic.OrbitSize(JD + 1), 12);
     var last = dynamic.CalculateDynamicPeriods(JD, JD + 1);
     Assert.InRange(last, JD + 0.95, JD + 1.05);
     Assert.Equal(0.1, dynamic.OrbitPeriod(JD), 6);

@@ -114,7 +114,7 @@ public class PrecomputedTrackTests {
     Assert.Equal(1.3 * 0.8 * AstroConstants.KmPerAu, multi.FirstOrbit.pericenterDistance, 3);
 
     // At the first epoch the position is the first ellipse's, in Unity axes.
-    var first = multi.FirstOrbit.positionAtTime(JD) * AstroConstants.kAU;
+    var first = multi.FirstOrbit.positionAtTime(JD) * AstroConstants.EarthRadiusKMInverse;
     Assert.InRange((multi.GetPosition(JD) - new Vector3D(-first.x, first.y, first.z)).magnitude, 0, 1e-6);
     foreach (var epoch in new[] { JD + 100, JD + 200 }) {
       Assert.InRange((multi.GetPosition(epoch - 1e-4) - multi.GetPosition(epoch)).magnitude, 0, 1e-3 * AstroConstants.AU);
