@@ -72,7 +72,7 @@ namespace Evrerel.Astronomy
 			
 			sp = Vector3D.Cross(fromDir, landingAxis).normalized;
 			dh = 0;
-			// Same value as LaunchBodyMath.RAS, the preferred angle speed.
+			// The preferred angle speed.
 			dx = LaunchBodyMath.RAS;
 			angle = LaunchBodyMath.GetAngle(sp, lp, landingAxis, dx, finishJD - startJD);
 			
